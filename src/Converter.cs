@@ -1,0 +1,20 @@
+using System;
+using System.Collections;
+using System.Xml;
+using System.Xml.Schema;
+
+public class Converter
+{
+    /// <summary>
+    /// Duplicate attribute names make Hashtable.Add throw.
+    /// </summary>
+    public static Hashtable HashtableFromXmlAttributedNode(XmlNode node)
+    {
+        Hashtable attrubs = new Hashtable();
+        for (int attIndex = node.Attributes.Count, i = 0; i < attIndex; i++)
+        {
+            attrubs.Add(node.Attributes.Item(i).Name, node.Attributes.Item(i).Value);
+        }
+        return attrubs;
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class InteractiveDoorLockerRight : InteractiveDoorLocker
+{
+
+	public override void configurate (DbObject DbObject_in, bool isKnownRoom)
+	{
+        // Must be set before base.configurate, which looks the room up by this name.
+        roomForLock = "room_right";
+		base.configurate (DbObject_in, isKnownRoom);
+	}
+}
