@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using LanguageManager_;
 
 public class DropGeneragor : MonoBehaviour {
 	#region private variables

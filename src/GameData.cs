@@ -2,7 +2,6 @@ using System;
 using System.Xml.Serialization;
 using System.Collections;
 using UnityEngine;
-using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Zallelia.Dbtool.Client;
 using UnityEngine;
 
 public class UI_PC_Inventory : MonoBehaviour

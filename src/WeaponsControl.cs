@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Zallelia.Dbtool.Client;
 
 /// <summary>
 /// Drives drawing, swapping and holstering weapons by chaining Spine animations through

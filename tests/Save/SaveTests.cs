@@ -1,0 +1,107 @@
+using System;
+using System.Collections;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class SaveTests
+	{
+		static string saveFolder
+		{
+			get { return Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/Zallelia Entertainment GmbH/Skyhill/Savegames"; }
+		}
+
+		static DbObject settings
+		{
+			get { return DbManager.instance.fetch("settings")[0] as DbObject; }
+		}
+
+		[Fact]
+		public void theShippedSaveIsCopiedAndChangesReachTheDiskOnFlush()
+		{
+			Engine.Reset();
+			DbManager.instance.deleteAllUserData();
+			Assert.True(File.Exists(saveFolder + "/Db.xml"));
+			Assert.True(File.Exists(saveFolder + "/DbScheme.xml"));
+
+			DbObject row = new DbObject("room_objects");
+			row.setDataValue("floor_index", "42");
+			row.setDataValue("room", "left");
+			row.setDataValue("name", "box");
+			row.setDataValue("state", "not_used");
+			row.setDataValue("not_in_scheme", "dropped");
+			DbManager.instance.insert(row, true);
+
+			DbManager.instance.addEqualCriteria("floor_index", "42");
+			DbManager.instance.addEqualCriteria("room", "left");
+			DbObject found = DbManager.instance.fetch("room_objects")[0] as DbObject;
+			found.setDataValue("state", "used");
+			DbManager.instance.save(found);
+
+			DbObject other = new DbObject("room_objects");
+			other.setDataValue("floor_index", "42");
+			other.setDataValue("room", "right");
+			other.setDataValue("name", "tv");
+			DbManager.instance.insert(other, true);
+			DbManager.instance.addEqualCriteria("name", "tv");
+			DbManager.instance.delete(DbManager.instance.fetch("room_objects")[0] as DbObject);
+			DbManager.instance.flush();
+
+			DbManager reloaded = new DbManager();
+			reloaded.addEqualCriteria("floor_index", "42");
+			ArrayList rows = reloaded.fetch("room_objects");
+			Assert.Single(rows);
+			Assert.Equal("used", (rows[0] as DbObject).getDataValue("state"));
+			Assert.Equal(string.Empty, (rows[0] as DbObject).getDataValue("not_in_scheme"));
+			DbManager.instance.deleteAllUserData();
+		}
+
+		[Fact]
+		public void anOlderSaveIsReplacedByTheShippedOne()
+		{
+			Engine.Reset();
+			DbManager.instance.deleteAllUserData();
+			DbObject row = settings;
+			row.setDataValue("db_version", "0");
+			row.setDataValue("music", "30");
+			DbManager.instance.save(row);
+			DbManager.instance.flush();
+
+			SavesManager.getI.checkDbVersion();
+			Assert.Equal("100", settings.getDataValue("music"));
+
+			row = settings;
+			row.setDataValue("music", "30");
+			DbManager.instance.save(row);
+			SavesManager.getI.checkDbVersion();
+			Assert.Equal("30", settings.getDataValue("music"));
+			DbManager.instance.deleteAllUserData();
+		}
+
+		[Fact]
+		public void difficultyIsStoredAndANewGameResetsOnlyTheRunsTables()
+		{
+			Engine.Reset();
+			DbManager.instance.deleteAllUserData();
+			SavesManager.getI.difficultyLevelChanged("4");
+			Assert.Equal("4", settings.getDataValue("difficulty"));
+			Assert.Equal(1.5f, SavesManager.getI.currentDifficultyKoeff);
+			SavesManager.getI.difficultyLevelChanged("0");
+			Assert.Equal(0.8f, SavesManager.getI.currentDifficultyKoeff);
+
+			DbObject row = new DbObject("room_objects");
+			row.setDataValue("floor_index", "7");
+			row.setDataValue("room", "center");
+			row.setDataValue("name", "box");
+			DbManager.instance.insert(row, true);
+			SavesManager.getI.beginNewGame();
+
+			Assert.Empty(DbManager.instance.fetch("room_objects"));
+			Assert.Equal("0", settings.getDataValue("difficulty"));
+			Assert.Equal("0", new DbManager().fetch("settings")[0] is DbObject s ? s.getDataValue("difficulty") : null);
+			DbManager.instance.deleteAllUserData();
+		}
+	}
+}
