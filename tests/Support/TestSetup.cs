@@ -23,12 +23,24 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// An empty scene and no subscriptions left by an earlier test's objects (the game drops
+		/// them when its level is destroyed).
+		/// </summary>
+		internal static void newScene()
+		{
+			UnityEngine.Engine.Reset();
+			NotificationCenter.getI.flush();
+		}
+
+		/// <summary>
 		/// An empty scene, the shipped save and no PlayerPrefs: the game as on its first start.
 		/// </summary>
 		internal static void firstStart()
 		{
-			UnityEngine.Engine.Reset();
-			File.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game", "PlayerPrefs.xml"));
+			newScene();
+			string prefs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game", "PlayerPrefs.xml");
+			if (File.Exists(prefs))
+				File.Delete(prefs);
 			UnityEngine.Engine.Reset();
 			DbManager.instance.deleteAllUserData();
 		}

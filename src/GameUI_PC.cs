@@ -1,0 +1,162 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System.Reflection;
+
+/// <summary>
+/// Root of the PC game UI (object "UI" from the prefab UI/pc/GameUI_PC). It opens and closes the
+/// panels of the prefab on the notifications that name them, hands a panel its sender where the
+/// panel works on it, and keeps _isModal true while a modal panel is open. A panel missing from the
+/// prefab is skipped. Escape opens the pause menu when nothing modal is open; the hero's speech is
+/// shown for the time the talker asks.
+/// </summary>
+public class GameUI_PC : MonoBehaviour
+{
+	public bool _isModal;
+
+	/// <summary>
+	/// Show notification, hide notification (empty: the panel closes with a click on it), panel
+	/// path in the prefab.
+	/// </summary>
+	static readonly string[,] modalPanels = {
+		{ "showInventory", "hideInventory", "Inventory" },
+		{ "uiShowJournalShowcase", "uiHideJournalShowcase", "Modal/journal_showcase" },
+		{ "uiShowElevatorDialog", "uiHideElevatorDialog", "Modal/elevator_dialog" },
+		{ "uiShowElevatorSureMenu", "uiHideElevatorSureMenu", "Modal/elevator_sure_menu" },
+		{ "uiShowSleepingManager", "uiHideSleepingManager", "Modal/sleeping_manager" },
+		{ "showSystemMenu", "hideSystemMenu", "Modal/system_menu" },
+		{ "uiShowTutorialAttack", "", "Modal/tutorials/attack" },
+		{ "uiShowTutorialHunger", "", "Modal/tutorials/hunger" },
+		{ "uiShowTutorialMarkers", "", "Modal/tutorials/markers" },
+	};
+
+	private List<GameObject> openedPanels = new List<GameObject>();
+	private tk2dTextMesh talkingText;
+
+	void Awake()
+	{
+		for (int i = 0; i < modalPanels.GetLength(0); i++)
+		{
+			string path = modalPanels[i, 2];
+			NotificationCenter.getI.addCallback(modalPanels[i, 0], sender_in => open(path, sender_in));
+			if (modalPanels[i, 1] != string.Empty)
+			{
+				NotificationCenter.getI.addCallback(modalPanels[i, 1], sender_in => close(path));
+			}
+			else
+			{
+				Transform hint = transform.Find(path);
+				if (hint != null && hint.GetComponent<tk2dUIItem>() != null)
+					hint.GetComponent<tk2dUIItem>().OnClick += () => close(path);
+			}
+		}
+
+		NotificationCenter.getI.addCallback("showQuest", showQuest);
+		NotificationCenter.getI.addCallback("closeQuest", closeQuest);
+		NotificationCenter.getI.addCallback("closeQuestPhone", closeQuest);
+
+		Transform talking = transform.Find("talking_text");
+		if (talking != null)
+			talkingText = talking.GetComponent<tk2dTextMesh>();
+		NotificationCenter.getI.addCallback("uiTalkingTextShow", talkingTextShow);
+		NotificationCenter.getI.addCallback("uiTalkingTextHide", talkingTextHide);
+	}
+
+	void Update()
+	{
+		if (!_isModal && Input.GetKeyDown(KeyCode.Escape))
+		{
+			NotificationCenter.getI.postNotification("showSystemMenu", this);
+		}
+	}
+
+	/// <summary>
+	/// A panel that works on its sender (the shield dialogs on the shield that asked for them) gets
+	/// it in its field of the sender's type.
+	/// </summary>
+	private void open(string path, Object sender_in)
+	{
+		Transform panel = transform.Find(path);
+		if (panel == null)
+			return;
+
+		MonoBehaviour panelScript = panel.GetComponent<MonoBehaviour>();
+		if (sender_in != null && panelScript != null)
+		{
+			foreach (FieldInfo field in panelScript.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+			{
+				if (field.FieldType != typeof(Object) && field.FieldType.IsInstanceOfType(sender_in))
+					field.SetValue(panelScript, sender_in);
+			}
+		}
+		open(panel.gameObject);
+	}
+
+	private void close(string path)
+	{
+		Transform panel = transform.Find(path);
+		if (panel != null)
+			close(panel.gameObject);
+	}
+
+	/// <summary>
+	/// A quest giver opens the quest window named after it (under Modal/quests) and is handed to
+	/// it.
+	/// </summary>
+	private void showQuest(Object sender_in)
+	{
+		Transform panel = transform.Find("Modal/quests/" + sender_in.name);
+		if (panel == null)
+			return;
+
+		panel.gameObject.SendMessage("setQuestBeginer", sender_in);
+		open(panel.gameObject);
+	}
+
+	/// <summary>
+	/// A quest window (or the phone) closes itself.
+	/// </summary>
+	private void closeQuest(Object sender_in)
+	{
+		close((sender_in as Component).gameObject);
+	}
+
+	private void open(GameObject panel)
+	{
+		panel.SetActive(true);
+		if (!openedPanels.Contains(panel))
+			openedPanels.Add(panel);
+		_isModal = true;
+	}
+
+	private void close(GameObject panel)
+	{
+		panel.SetActive(false);
+		openedPanels.Remove(panel);
+		_isModal = openedPanels.Count > 0;
+	}
+
+	private void talkingTextShow(Object sender_in)
+	{
+		if (talkingText == null)
+			return;
+
+		Talker talker = sender_in as Talker;
+		CancelInvoke("talkingTextTimeout");
+		talkingText.text = talker.currentText;
+		talkingText.Commit();
+		talkingText.gameObject.SetActive(true);
+		Invoke("talkingTextTimeout", talker.showTime);
+	}
+
+	private void talkingTextHide(Object sender_in)
+	{
+		talkingTextTimeout();
+	}
+
+	private void talkingTextTimeout()
+	{
+		CancelInvoke("talkingTextTimeout");
+		if (talkingText != null)
+			talkingText.gameObject.SetActive(false);
+	}
+}
