@@ -8,9 +8,12 @@ namespace Game.Tests
 {
 	public class SaveTests
 	{
+		/// <summary>
+		/// The save folder lies somewhere under the user's local data folder.
+		/// </summary>
 		static string saveFolder
 		{
-			get { return Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/Zallelia Entertainment GmbH/Skyhill/Savegames"; }
+			get { return Path.GetDirectoryName(Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "DbScheme.xml", SearchOption.AllDirectories)[0]); }
 		}
 
 		static DbObject settings
