@@ -11,9 +11,10 @@ using System.Collections.Generic;
 /// "enemyAttackIterationIsOver" passes to the next). The exchanges go on until the hero dies (the
 /// hero's own stats check), every enemy is dead, or the hero runs ("heroWantToRunFromEnemy": the
 /// enemies get one last strike at his back and the fight is over).
-/// Hit chances and damage follow the hero's specs: accuracy adds to the hit chance of the zone
-/// struck, strength adds to the weapon's damage, dexterity lets the hero dodge, speed lets him
-/// strike first when he comes to enemies.
+/// Each blow of the hero hits one of the enemy's body zones, picked at random: the zone's percent
+/// plus the hero's accuracy is the hit chance, and a hit takes a roll in the weapon's damage range
+/// (WeaponsChecker, from the hero's specs) times the zone's factor. Dexterity lets the hero dodge,
+/// speed lets him strike first when he comes to enemies.
 /// </summary>
 public class FightingManager : MonoBehaviour
 {
@@ -29,6 +30,7 @@ public class FightingManager : MonoBehaviour
 	public ArrayList currentEnemies = new ArrayList();
 
 	private BaseEnemy target;
+	private BaseEnemy attacker;
 	private List<BaseEnemy> enemiesTurn = new List<BaseEnemy>();
 	private bool isEnemiesTurn;
 	private bool isLastStrike;
@@ -85,13 +87,16 @@ public class FightingManager : MonoBehaviour
 		beginFight();
 		fightingIterationIsInProgress = true;
 		target = enemy;
+		// A creature that appeared during the fight (EnemySecond's) is fought like the others.
+		if (!currentEnemies.Contains(enemy))
+			currentEnemies.Add(enemy);
 
 		if (attackEnemyNow_evnt != null)
 			attackEnemyNow_evnt(enemy);
 	}
 
 	/// <summary>
-	/// The hero's blow lands on the target: a hit takes the weapon's damage (plus strength) times
+	/// The hero's blow lands on a random zone of the target: a hit takes the weapon's damage times
 	/// the zone's factor, a miss takes 0.
 	/// </summary>
 	private void heroAttackMoment(UnityEngine.Object sender_in)
@@ -100,15 +105,15 @@ public class FightingManager : MonoBehaviour
 			return;
 
 		isFirstPunch = false;
-		float hitChance = target.zonesPercents[0] + spec("accuracy") * spec("accuracy_factor");
+		int zone = rnd.Next(0, target.zonesPercents.Length);
+		float hitChance = target.zonesPercents[zone] + spec("accuracy") * spec("accuracy_factor");
 		float damage = 0f;
 		if (rnd.Next(0, 100) < hitChance)
 		{
 			Dictionary<string, string> weaponDamage = WeaponsChecker.getI.getDamageForWeapon(character.weaponsControl.currentWeaponName);
 			float min = float.Parse(weaponDamage["damage_min"]);
 			float max = float.Parse(weaponDamage["damage_max"]);
-			damage = (min + (float)rnd.NextDouble() * (max - min)) * target.zonesDamageMods[0];
-			damage *= 1f + spec("strength") * spec("strength_factor") / 100f;
+			damage = (min + (float)rnd.NextDouble() * (max - min)) * target.zonesDamageMods[zone];
 			damage = Convert.ToInt32(damage * 10) / 10f;
 		}
 		target.attacked(damage);
@@ -146,6 +151,11 @@ public class FightingManager : MonoBehaviour
 		{
 			startEnemiesTurn();
 		}
+		else if (enemy == attacker)
+		{
+			// It died of its own strike: the next one strikes.
+			nextEnemyAttack();
+		}
 	}
 
 	private void startEnemiesTurn()
@@ -172,10 +182,12 @@ public class FightingManager : MonoBehaviour
 				enemy.isCanAttackNow = true;
 				continue;
 			}
+			attacker = enemy;
 			enemy.attack();
 			return;
 		}
 
+		attacker = null;
 		isEnemiesTurn = false;
 		fightingIterationIsInProgress = false;
 		if (isLastStrike)

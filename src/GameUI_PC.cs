@@ -20,6 +20,7 @@ public class GameUI_PC : MonoBehaviour
 	static readonly string[,] modalPanels = {
 		{ "showInventory", "hideInventory", "Inventory" },
 		{ "uiShowJournalShowcase", "uiHideJournalShowcase", "Modal/journal_showcase" },
+		{ "showQuestPhone", "", "Modal/phone" },
 		{ "uiShowElevatorDialog", "uiHideElevatorDialog", "Modal/elevator_dialog" },
 		{ "uiShowElevatorSureMenu", "uiHideElevatorSureMenu", "Modal/elevator_sure_menu" },
 		{ "uiShowSleepingManager", "uiHideSleepingManager", "Modal/sleeping_manager" },
@@ -31,6 +32,7 @@ public class GameUI_PC : MonoBehaviour
 
 	private List<GameObject> openedPanels = new List<GameObject>();
 	private tk2dTextMesh talkingText;
+	private List<GameObject> enemyPanels = new List<GameObject>();
 
 	void Awake()
 	{
@@ -59,6 +61,10 @@ public class GameUI_PC : MonoBehaviour
 			talkingText = talking.GetComponent<tk2dTextMesh>();
 		NotificationCenter.getI.addCallback("uiTalkingTextShow", talkingTextShow);
 		NotificationCenter.getI.addCallback("uiTalkingTextHide", talkingTextHide);
+
+		NotificationCenter.getI.addCallback("enemyInRoom", showEnemiesStats);
+		NotificationCenter.getI.addCallback("noEnemyInRoom", hideEnemiesStats);
+		NotificationCenter.getI.addCallback("heroWantToRunFromEnemy", hideEnemiesStats);
 	}
 
 	void Update()
@@ -133,6 +139,39 @@ public class GameUI_PC : MonoBehaviour
 		panel.SetActive(false);
 		openedPanels.Remove(panel);
 		_isModal = openedPanels.Count > 0;
+	}
+
+	/// <summary>
+	/// The living enemies of the hero's room get one health panel each, cloned from the template
+	/// EnemiesStats/enemy_stats; a panel goes on "removeEnemyUI" (an enemy dies or runs) and comes
+	/// back for those still alive with the next "enemyInRoom".
+	/// </summary>
+	private void showEnemiesStats(Object sender_in)
+	{
+		Transform template = transform.Find("EnemiesStats/enemy_stats");
+		if (template == null)
+			return;
+
+		hideEnemiesStats(null);
+		foreach (BaseEnemy enemy in (sender_in as AreaObjects).enemies)
+		{
+			GameObject panel = Instantiate(template.gameObject) as GameObject;
+			panel.transform.parent = template.parent;
+			panel.transform.localPosition = template.localPosition + new Vector3(0, -60 * enemyPanels.Count, 0);
+			panel.SetActive(true);
+			panel.GetComponent<UI_PC_EnemyStats>().configurate(enemy);
+			enemyPanels.Add(panel);
+		}
+	}
+
+	private void hideEnemiesStats(Object sender_in)
+	{
+		foreach (GameObject panel in enemyPanels)
+		{
+			if (panel != null)
+				Destroy(panel);
+		}
+		enemyPanels.Clear();
 	}
 
 	private void talkingTextShow(Object sender_in)

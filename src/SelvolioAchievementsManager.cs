@@ -17,8 +17,16 @@ public class SelvolioAchievementsManager : MonoBehaviour{
             return mgr;
         }
     }
+    /// <summary>
+    /// Marks the achievement's row of the save's achievements table as unlocked.
+    /// </summary>
     public void achievementUnlocked(string achievementName) {
         if(lockByDemo){return;}
+        DbObject achievement = DbManager.instance.getDataFromTable("achievements", "name", achievementName);
+        if (achievement != null && achievement.getDataValue("is_unlocked") != "True") {
+            achievement.setDataValue("is_unlocked", "True");
+            DbManager.instance.save(achievement);
+        }
 	}
 
     /// <summary>

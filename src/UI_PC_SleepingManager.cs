@@ -1,12 +1,88 @@
 using UnityEngine;
 
 /// <summary>
-/// The sleep menu's projection of the hero after the chosen sleeping hours, read by the HUD when
-/// "uiSleepingHoursChanged" is posted. (Only what the HUD reads; the menu itself is the sleep
-/// issue's.)
+/// The sleep menu the bed opens ("uiShowSleepingManager"). The player picks how many hours to
+/// sleep; every change posts "uiSleepingHoursChanged" with the food and health the hero would have
+/// after them (numOfFood, numOfHealth, shown by the HUD). Each hour is one hunger step, as the
+/// hero's own hunger takes it, and gives back healthPerHour for every level of the home bed.
+/// Sleeping applies them to the hero and brings up the sleep overlay, whose sleep screen shows the
+/// night's event. Closing posts "uiHideSleepingManager".
 /// </summary>
 public class UI_PC_SleepingManager : MonoBehaviour
 {
 	public float numOfFood;
 	public float numOfHealth;
+
+	public int hours;
+	public int minHours = 1;
+	public int maxHours = 12;
+	public float healthPerHour = 5f;
+
+	public tk2dTextMesh hoursText;
+	public tk2dUIItem plusBtn;
+	public tk2dUIItem minusBtn;
+	public tk2dUIItem sleepBtn;
+	public tk2dUIItem closeBtn;
+
+	void Awake()
+	{
+		plusBtn.OnClick += plus;
+		minusBtn.OnClick += minus;
+		sleepBtn.OnClick += sleep;
+		closeBtn.OnClick += close;
+	}
+
+	void OnEnable()
+	{
+		hours = minHours;
+		refresh();
+	}
+
+	void plus()
+	{
+		hours = System.Math.Min(hours + 1, maxHours);
+		refresh();
+	}
+
+	void minus()
+	{
+		hours = System.Math.Max(hours - 1, minHours);
+		refresh();
+	}
+
+	private void refresh()
+	{
+		CharacterData model = Character.getInstance().model;
+		float food = model.food;
+		float health = model.health;
+		float restore = healthPerHour * VipUpgradesManager.getI.getNextLevelByUpgradeName("bed");
+		for (int i = 0; i < hours; i++)
+		{
+			if (food == 0)
+				health -= model.hungeFactor * model.hungeToHealthFactor;
+			else
+				food = System.Math.Max(food - model.hungeFactor, 0);
+			health = Mathf.Clamp(health + restore, 0, model.maxHealth);
+		}
+		numOfFood = food;
+		numOfHealth = health;
+
+		hoursText.text = hours.ToString();
+		hoursText.Commit();
+		NotificationCenter.getI.postNotification("uiSleepingHoursChanged", this);
+	}
+
+	void sleep()
+	{
+		Character.getInstance().model.food = numOfFood;
+		Character.getInstance().model.health = numOfHealth;
+		close();
+		NotificationCenter.getI.postNotification("updateCharacterStats", this);
+		UI_PreloadOverlay.add(UI_PreloadOverlayTypes.SLEEP);
+	}
+
+	void close()
+	{
+		NotificationCenter.getI.postNotification("uiHideSleepingManager", this);
+	}
 }

@@ -71,5 +71,28 @@ namespace Game.Tests
 			Assert.Equal(100f + 10f, hero.model.health);
 			Assert.True(GameObject.Find("UI").transform.Find("CharacterInfo/level_up").gameObject.activeSelf);
 		}
+
+		[Fact]
+		public void skillPointsGoToTheFourAttributesAndThePanelShowsEachChange()
+		{
+			Character hero = buildHero();
+			ExperienceManager.getI.addExperience(60);
+			new GameObject("middle_center").transform.parent = new GameObject("camera").AddComponent<tk2dCamera>().transform;
+			Transform ui = GameObject.Find("UI").transform;
+			ui.Find("CharacterInfo/level_up").GetComponent<tk2dUIItem>().SimulateClick();
+			Engine.Step(0.1f);
+			Transform panel = ui.Find("Inventory/specifications");
+
+			foreach (string skill in new[] { "speed", "dexterity", "strength", "accuracy" })
+			{
+				panel.Find(skill + "/plus").GetComponent<tk2dUIItem>().SimulateClick();
+				Assert.Equal("2", hero.model.getSpecs().getDataValue(skill));
+			}
+			Assert.Equal("0", hero.model.getSpecs().getDataValue("free_skill_points"));
+			Assert.Equal(LanguageManager.Instance.GetTextValue("Speed") + ": 2", panel.Find("speed/num").GetComponent<tk2dTextMesh>().text);
+			Assert.Equal("+5%" + LanguageManager.Instance.GetTextValue("accuracy_main_spec"), panel.Find("accuracy/info").GetComponent<tk2dTextMesh>().text);
+			Assert.False(panel.Find("speed/plus").gameObject.activeSelf);
+			Assert.False(ui.Find("CharacterInfo/level_up").gameObject.activeSelf);
+		}
 	}
 }

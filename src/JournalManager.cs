@@ -1,0 +1,40 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// The story notes in the order they are found: the "journal" items of the item catalogue, in
+/// catalogue order.
+/// </summary>
+public class JournalManager
+{
+	public JournalManager()
+	{
+		mgr = this;
+	}
+
+	static JournalManager mgr = new JournalManager();
+
+	public static JournalManager getI
+	{
+		get
+		{
+			return mgr;
+		}
+	}
+
+	/// <summary>
+	/// The identity of the first note not in the hero's journal yet; empty (nothing to drop) once
+	/// every note is found.
+	/// </summary>
+	public string getNextJournalItem()
+	{
+		DbManager.instance.addEqualCriteria("storage", "journal");
+		foreach (DbObject note in DbManager.instance.fetch("game_items"))
+		{
+			string identity = note.getDataValue("identity");
+			if (Character.getInstance().model.checkJournalContainsItem(identity) == -1)
+				return identity;
+		}
+		return string.Empty;
+	}
+}

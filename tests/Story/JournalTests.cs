@@ -1,0 +1,81 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class JournalTests
+	{
+		[Fact]
+		public void Journal_ListsTheFoundNotes_MarksNewOnes_AndOpensANoteFullScreen()
+		{
+			Transform ui = QuestTests.scene();
+			CharacterData model = Character.getInstance().model;
+			Assert.Equal("EXPERIMENT_NOTE_1", JournalManager.getI.getNextJournalItem());
+			model.addJournalItem("EXPERIMENT_NOTE_1");
+			model.addJournalItem("STORY_NOTE_1");
+			Assert.Equal("STORY_NOTE_2", JournalManager.getI.getNextJournalItem());
+
+			NotificationCenter.getI.postNotification("showInventory", null);
+			Transform rows = ui.Find("Inventory/journal/ScrollableArea/Content");
+			Assert.Equal(2, rows.childCount);
+			Assert.Equal("Journal: 2/52", ui.Find("Inventory/journal/title").GetComponent<tk2dTextMesh>().text);
+			Assert.False(ui.Find("Inventory/journal/empty_text").gameObject.activeSelf);
+			Assert.Equal(-49f, rows.GetChild(1).localPosition.y);
+			Assert.Equal("Note 1", rows.GetChild(1).Find("name_txt").GetComponent<tk2dTextMesh>().text);
+			Assert.True(rows.GetChild(1).Find("new").gameObject.activeSelf);
+
+			rows.GetChild(1).gameObject.SendMessage("OnMouseDown");
+			Assert.False(ui.Find("Inventory").gameObject.activeSelf);
+			Transform showcase = ui.Find("Modal/journal_showcase");
+			Assert.True(showcase.gameObject.activeSelf);
+			Assert.Equal("Note 1", showcase.Find("text_showcase/name_txt").GetComponent<tk2dTextMesh>().text);
+			Assert.Equal("A torn page, number 1. The handwriting gets worse with every floor.", showcase.Find("text_showcase/text").GetComponent<tk2dTextMesh>().text);
+			Engine.Step(1f / 30);
+			showcase.Find("close").GetComponent<tk2dUIItem>().SimulateClick();
+			Assert.False(showcase.gameObject.activeSelf);
+
+			NotificationCenter.getI.postNotification("showInventory", null);
+			Engine.Step(1f / 30);
+			Assert.Equal(2, rows.childCount);
+			Assert.False(rows.GetChild(1).Find("new").gameObject.activeSelf);
+			Assert.True(rows.GetChild(0).Find("new").gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void Dictaphone_PlaysTheFoundRecordingsInOrder_WithSubtitles_AndStops()
+		{
+			Transform ui = QuestTests.scene();
+			Engine.Step(1f / 30);
+			Transform dictaphone = ui.Find("CharacterInfo/dictapone_controller");
+			Assert.False(dictaphone.gameObject.activeSelf);
+
+			foreach (string record in new[] { "record_1", "record_2" })
+			{
+				DbObject row = DbManager.instance.getDataFromTable("dictaphone", "name", record);
+				row.setDataValue("isKnown", "True");
+				DbManager.instance.save(row);
+			}
+			NotificationCenter.getI.postNotification("uiDictaphonePlayLast", null);
+			EventSounds sounds = dictaphone.GetComponent<EventSounds>();
+			tk2dTextMesh subs = dictaphone.Find("subs").GetComponent<tk2dTextMesh>();
+			Assert.Equal("play_record_2_en", sounds.receivedEvents[sounds.receivedEvents.Count - 1]);
+			Assert.True(subs.gameObject.activeSelf);
+			Assert.Equal("They do not sleep. I hear them behind every door.", subs.text);
+			Assert.Equal("2/2", dictaphone.Find("counter").GetComponent<tk2dTextMesh>().text);
+			Assert.True(dictaphone.Find("icon/pause").gameObject.activeSelf);
+
+			Engine.Run(21f);
+			Assert.Equal("stop_dictaphone", sounds.receivedEvents[sounds.receivedEvents.Count - 1]);
+			Assert.False(subs.gameObject.activeSelf);
+
+			dictaphone.Find("left").GetComponent<tk2dUIItem>().SimulateClick();
+			Assert.Equal("1/2", dictaphone.Find("counter").GetComponent<tk2dTextMesh>().text);
+			Assert.False(dictaphone.Find("left").gameObject.activeSelf);
+			dictaphone.Find("icon").GetComponent<tk2dUIItem>().SimulateClick();
+			Assert.Equal("play_record_1_en", sounds.receivedEvents[sounds.receivedEvents.Count - 1]);
+			Assert.Equal("Day one. The lift is dead, so I take the stairs.", subs.text);
+			dictaphone.Find("icon").GetComponent<tk2dUIItem>().SimulateClick();
+			Assert.False(subs.gameObject.activeSelf);
+		}
+	}
+}
