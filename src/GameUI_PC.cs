@@ -149,11 +149,12 @@ public class GameUI_PC : MonoBehaviour
 	private void showEnemiesStats(Object sender_in)
 	{
 		Transform template = transform.Find("EnemiesStats/enemy_stats");
-		if (template == null)
+		AreaObjects room = sender_in as AreaObjects;
+		if (template == null || room == null)
 			return;
 
 		hideEnemiesStats(null);
-		foreach (BaseEnemy enemy in (sender_in as AreaObjects).enemies)
+		foreach (BaseEnemy enemy in room.enemies)
 		{
 			GameObject panel = Instantiate(template.gameObject) as GameObject;
 			panel.transform.parent = template.parent;

@@ -10,7 +10,7 @@ namespace Game.Tests
 	static class CombatScene
 	{
 		/// <summary>
-		/// The hero on floor_<floor> in heroRoom with the given specs (e.g. "speed", "0"); each
+		/// The hero on floor_<floor> in heroRoom with the given specs (e.g. "speed", "0"; "current_weapon" is his weapon); each
 		/// enemy is "room:name[:state[:x]]" on the same floor.
 		/// </summary>
 		internal static Character build(int floor, string heroRoom, string[] specs, params string[] enemies)
@@ -22,8 +22,9 @@ namespace Game.Tests
 			DbManager.instance.save(character);
 			DbObject spec = DbManager.instance.fetch("specs")[0] as DbObject;
 			for (int i = 0; i < specs.Length; i += 2)
-				spec.setDataValue(specs[i], specs[i + 1]);
+				(specs[i] == "current_weapon" ? character : spec).setDataValue(specs[i], specs[i + 1]);
 			DbManager.instance.save(spec);
+			DbManager.instance.save(character);
 			DbObject floorRow = DbManager.instance.getDataFromTable("floors", "name", "floor_" + floor);
 			foreach (string room in new[] { "left", "center", "right" })
 				floorRow.setDataValue(room + "_known", "True");
@@ -105,6 +106,20 @@ namespace Game.Tests
 				Engine.Step(1f / 30);
 			}
 			return strikes;
+		}
+
+		/// <summary>
+		/// One exchange: the hero strikes the enemy, and the frames run until the enemies' turn is
+		/// over and he may strike again; how much health he lost.
+		/// </summary>
+		internal static float exchange(BaseEnemy enemy)
+		{
+			Character hero = Character.getInstance();
+			float before = hero.model.health;
+			runWhile(() => hero.fightingManager.fightingIterationIsInProgress || !hero.isReadyForAttack || enemy.isInAttackNow, 5f);
+			enemy.gameObject.SendMessage("OnMouseUp");
+			runWhile(() => hero.fightingManager.fightingIterationIsInProgress, 8f);
+			return (float)System.Math.Round(before - hero.model.health, 1);
 		}
 
 		/// <summary>
