@@ -97,7 +97,7 @@ public class FightingManager : MonoBehaviour
 
 	/// <summary>
 	/// The hero's blow lands on a random zone of the target: a hit takes the weapon's damage times
-	/// the zone's factor, a miss takes 0.
+	/// the zone's factor (and the livestream's bonus), a miss takes 0.
 	/// </summary>
 	private void heroAttackMoment(UnityEngine.Object sender_in)
 	{
@@ -114,6 +114,10 @@ public class FightingManager : MonoBehaviour
 			float min = float.Parse(weaponDamage["damage_min"]);
 			float max = float.Parse(weaponDamage["damage_max"]);
 			damage = (min + (float)rnd.NextDouble() * (max - min)) * target.zonesDamageMods[zone];
+			// On a livestream the viewers who typed the fight code (damageKoeff, 0-1) add up to
+			// the configured extra damage.
+			if (LivestreamGlobal.getI.isConnected)
+				damage *= 1 + LivestreamGlobal.getI.damageKoeff * LivestreamGlobal.getI.heroDamageExtraModification;
 			damage = Convert.ToInt32(damage * 10) / 10f;
 		}
 		target.attacked(damage);

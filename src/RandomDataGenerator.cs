@@ -75,6 +75,12 @@ public class RandomDataGenerator : MonoBehaviour {
 				if (isBlockPowered || !isBlockTop) {
 					excludedObjects.Add("electricity_shield");
 				}
+				// An object is placed only on its floors, object_storage floor_from down to floor_to.
+				foreach (DbObject storageData in DbManager.instance.fetch("object_storage")) {
+					if (floorIndex > Convert.ToInt32(storageData.getDataValue("floor_from")) || floorIndex < Convert.ToInt32(storageData.getDataValue("floor_to"))) {
+						excludedObjects.Add(storageData.getDataValue("name"));
+					}
+				}
 
 				for (int type = 0; type < roomTypesList.Length; type++) {
 					Hashtable roomData = RandomRoomGenerator.getI.generateRoom(type, usedUniqueVars, excludedObjects, fillPercent);

@@ -21,6 +21,9 @@ namespace Game.Tests
 			Character hero = CombatScene.build(50, "room_left", new[] { "speed", "0", "dexterity", "0", "accuracy", "-40" }, "center:enemy_1");
 			BaseEnemy enemy = CombatScene.enemy(50, "center", "enemy_1");
 			AreaClick leftRoom = CombatScene.room(50, "left").GetComponent<AreaClick>();
+			DbObject quest = DbManager.instance.getDataFromTable("quests", "name", "quest_5");
+			quest.setDataValue("state", "active");
+			DbManager.instance.save(quest);
 
 			CombatScene.walkTo(50, "center");
 			CombatScene.runWhile(() => hero.fightingManager.fightingIterationIsInProgress || !hero.isReadyForAttack, 5f);
@@ -54,7 +57,8 @@ namespace Game.Tests
 				blows.Add((float)System.Math.Round(before - enemy.health, 1));
 			}
 			Assert.True(enemy.isDead);
-			Assert.All(blows, b => Assert.InRange(b, 1f, 6f));
+			// The killing blow only takes what health was left.
+			Assert.All(blows.GetRange(0, blows.Count - 1), b => Assert.InRange(b, 1f, 6f));
 			Assert.Equal(85f - 5 * (strikes - 1), hero.model.health);
 			Assert.Contains("-" + blows[0], CombatScene.floatingTexts());
 
@@ -65,11 +69,37 @@ namespace Game.Tests
 			Assert.Equal("15", hero.model.getSpecs().getDataValue("experience_points"));
 			Assert.Contains("+15 exp", CombatScene.floatingTexts());
 			Assert.False(leftRoom.IsLockedByEnemy);
+			Assert.Equal("1", DbManager.instance.getDataFromTable("quests", "name", "quest_5").getDataValue("done"));
 			Assert.Equal(1, GameObject.Find("UI").transform.Find("EnemiesStats").childCount);
 
 			// The corpse is looted once.
 			enemy.gameObject.SendMessage("OnMouseUp");
 			Assert.Equal("dead", enemy.state);
+		}
+
+		[Fact]
+		public void onALivestreamEnemiesAreTougherAndTheViewersCodeRaisesTheHerosBlows()
+		{
+			LivestreamGlobal.getI.isConnected = true;
+			LivestreamGlobal.getI.damageKoeff = 1f;
+			LivestreamGlobal.getI.heroDamageExtraModification = 9f;
+			try
+			{
+				// Speed and accuracy 40: the hero strikes first and every blow hits.
+				Character hero = CombatScene.build(50, "room_left", new[] { "speed", "40", "accuracy", "40" }, "center:enemy_1");
+				BaseEnemy enemy = CombatScene.enemy(50, "center", "enemy_1");
+				CombatScene.walkTo(50, "center");
+				Assert.Equal(54f, enemy.health);
+				CombatScene.exchange(enemy);
+				// Hands (1-3) times the zone (1-2), ten times when every viewer typed the code.
+				Assert.InRange(54f - enemy.health, 10f, 54f);
+			}
+			finally
+			{
+				LivestreamGlobal.getI.isConnected = false;
+				LivestreamGlobal.getI.damageKoeff = 0f;
+				LivestreamGlobal.getI.heroDamageExtraModification = 1f;
+			}
 		}
 	}
 }

@@ -52,6 +52,8 @@ namespace Game.Tests
 			Assert.Equal(60f, menu.perksContainer.GetChild(1).position.x - menu.perksContainer.GetChild(0).position.x);
 			Assert.NotNull(GameObject.Find("new_perks_text"));
 			Assert.Equal("1", DbManager.instance.getDataFromTable("achievement_vars", "name", "death_count").getDataValue("value"));
+			foreach (string achievement in new[] { "achievement_19", "achievement_36" })
+				Assert.Equal("True", DbManager.instance.getDataFromTable("achievements", "name", achievement).getDataValue("is_unlocked"));
 			Assert.Equal("Home", (DbManager.instance.fetch("character")[0] as DbObject).getDataValue("floor_name"));
 			Assert.Contains("PASSIVE_PERK_2", (DbManager.instance.fetch("settings")[0] as DbObject).getDataValue("unlocked_perks"));
 

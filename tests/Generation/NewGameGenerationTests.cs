@@ -84,9 +84,30 @@ namespace Game.Tests
 			}
 			Assert.All(shieldFloors, f => Assert.Equal(0, (99 - f) % 5));
 
+			// Every object of object_storage is placed but enemy_3, which only rises from a dead
+			// enemy_2 (EnemySecond); the story objects once each, the dead man on his quest's floors.
+			var placed = objects.Cast<DbObject>().ToLookup(o => o.getDataValue("name"));
+			foreach (DbObject storage in DbManager.instance.fetch("object_storage"))
+				Assert.True(placed.Contains(storage.getDataValue("name")) != (storage.getDataValue("name") == "enemy_3"), storage.getDataValue("name"));
+			foreach (string story in new[] { "dead_man", "change_man", "pc_dialog", "last_pc", "guard_room", "storage_locker" })
+				Assert.Single(placed[story]);
+			Assert.InRange(Convert.ToInt32(placed["dead_man"].Single().getDataValue("floor_index")), 10, 49);
+
 			string firstRun = layout();
 			generate();
 			Assert.NotEqual(firstRun, layout());
+
+			// The tower builds from it: one of each kind stands in its room's group with its component.
+			TestSetup.newScene();
+			Transform level = LevelScene.build();
+			foreach (DbObject storage in DbManager.instance.fetch("object_storage"))
+			{
+				DbObject row = DbManager.instance.getDataFromTable("room_objects", "name", storage.getDataValue("name"));
+				if (row == null)
+					continue;
+				Transform built = level.Find("floor_" + row.getDataValue("floor_index") + "/room_" + row.getDataValue("room") + "/" + storage.getDataValue("type") + "/" + row.getDataValue("name"));
+				Assert.Equal(storage.getDataValue("interactive_component"), built.GetComponent<BaseInteractiveComponent>().GetType().Name);
+			}
 		}
 	}
 }

@@ -75,7 +75,7 @@ namespace Game.Tests
 			Assert.True(generator.bg.gameObject.activeSelf);
 			Assert.StartsWith("bg", generator.bg.CurrentSprite.name);
 			Assert.False(generator.independentContainer.activeSelf);
-			string[] rightRoomMainObjects = { "sofa", "shelf" };
+			string[] rightRoomMainObjects = { "sofa", "shelf", "dead_man", "pc_dialog", "last_pc", "storage_locker" };
 			Assert.Contains(preview.transform.GetChild(0).GetComponent<tk2dSprite>().CurrentSprite.name, rightRoomMainObjects);
 			Assert.Equal(Color.green, preview.transform.GetChild(0).GetComponent<tk2dSprite>().color);
 

@@ -71,7 +71,9 @@ namespace Game.Tests
 					GameObject enemies = new GameObject("enemies");
 					enemies.transform.parent = room.transform;
 					new GameObject("enemy").transform.parent = enemies.transform;
-					NotificationCenter.getI.postNotification("enemyInRoom", room.AddComponent<AreaObjects>());
+					AreaObjects area = room.AddComponent<AreaObjects>();
+					area.enemies = new System.Collections.ArrayList();
+					NotificationCenter.getI.postNotification("enemyInRoom", area);
 					Engine.Run(0.2f);
 					Assert.True(twitcher.fightBlock.activeSelf);
 					Assert.False(noFight.activeSelf);
