@@ -1,7 +1,7 @@
 // Stand-in for the Smart Localization 1.x plug-in: LanguageManager. Texts come from
 // Resources/Localization/<code>.xml, plain <root><text key="..">value</text>...</root>; English ("en")
-// is loaded on first use. A missing key gives the key itself back (never null), and a language
-// without a file falls back to English.
+// is loaded on first use. A key the language lacks gives its English text, a key no file has gives
+// the key itself back (never null), and a language without a file falls back to English.
 using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;
@@ -55,18 +55,24 @@ public class LanguageManager : MonoBehaviour
 
 	void Load(string code)
 	{
-		TextAsset file = string.IsNullOrEmpty(code) ? null : Resources.Load("Localization/" + code) as TextAsset;
-		if (file == null && code != "en") {
+		texts = new Dictionary<string, string>();
+		Read("en");
+		if (string.IsNullOrEmpty(code) || (code != "en" && !Read(code))) {
 			Debug.LogWarning("No localization file for language " + code + ", using en");
 			code = "en";
-			file = Resources.Load("Localization/en") as TextAsset;
 		}
-		texts = new Dictionary<string, string>();
 		language = code;
-		if (file == null) return;
+	}
+
+	/// <summary>Adds the texts of a language's file over those already loaded; false without a file.</summary>
+	bool Read(string code)
+	{
+		TextAsset file = Resources.Load("Localization/" + code) as TextAsset;
+		if (file == null) return false;
 		XmlDocument doc = new XmlDocument();
 		doc.LoadXml(file.text);
 		foreach (XmlNode node in doc.DocumentElement.SelectNodes("text"))
 			if (node.Attributes["key"] != null) texts[node.Attributes["key"].Value] = node.InnerText;
+		return true;
 	}
 }

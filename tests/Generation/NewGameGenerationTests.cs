@@ -29,7 +29,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void GenerateData_FillsFloorsAndRoomsOverFrames_AndTwoRunsDiffer()
+		public void generateDataFillsFloorsAndRoomsOverFramesAndTwoRunsDiffer()
 		{
 			Engine.Reset();
 			DbManager.instance.deleteAllUserData();

@@ -35,7 +35,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void StartCutscene_PlaysInTheLanguageSkin_ThenGeneratesTheWorldOnScreenAndAsksForHouse()
+		public void startCutscenePlaysInTheLanguageSkinThenGeneratesTheWorldOnScreenAndAsksForHouse()
 		{
 			CutscenesShowcase showcase = showScene("start_1", false, false);
 			Engine.Step(1f / 30);
@@ -65,7 +65,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ShowcaseAndEndings_ReturnToTheMenuOrQuit_AfterFlushingAnEnding()
+		public void showcaseAndEndingsReturnToTheMenuOrQuitAfterFlushingAnEnding()
 		{
 			CutscenesShowcase showcase = showScene("end_2", true, false);
 			Engine.Run(1.5f);
@@ -85,7 +85,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AKey_SkipsOnlyOnceSkippingIsAllowed()
+		public void aKeySkipsOnlyOnceSkippingIsAllowed()
 		{
 			CutscenesShowcase showcase = showScene("end_2", true, false);
 			showcase.endTwo.timeScale = 0.1f;

@@ -21,7 +21,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Editor_ShowsTheRoomKindsPoints_AndWritesEditedPointsBack()
+		public void editorShowsTheRoomKindsPointsAndWritesEditedPointsBack()
 		{
 			Engine.Reset();
 			string original = File.ReadAllText(rulesPath);
@@ -61,7 +61,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Preview_ShowsOneGeneratedRoom_AndSpaceGeneratesAnother()
+		public void previewShowsOneGeneratedRoomAndSpaceGeneratesAnother()
 		{
 			Engine.Reset();
 			buildEditor(1);

@@ -74,7 +74,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SyncingGivesACodeThatLinksASecondDeviceToTheSave()
+		public void syncingGivesACodeThatLinksASecondDeviceToTheSave()
 		{
 			Engine.Reset();
 			DbManager.instance.deleteAllUserData();

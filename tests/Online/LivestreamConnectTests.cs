@@ -27,7 +27,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ConnectingShowsTheChannelOnceTheBotJoinsAndFailsWithoutIt()
+		public void connectingShowsTheChannelOnceTheBotJoinsAndFailsWithoutIt()
 		{
 			try
 			{

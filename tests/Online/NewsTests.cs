@@ -18,7 +18,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void FillsItsTextFromTheServedNewsAndHidesWhenTheRequestFails()
+		public void fillsItsTextFromTheServedNewsAndHidesWhenTheRequestFails()
 		{
 			using (WebServer web = new WebServer())
 			{

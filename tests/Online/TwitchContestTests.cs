@@ -31,7 +31,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ShowsViewersAgainstTheThresholdAndRevealsKeysWhenReached()
+		public void showsViewersAgainstTheThresholdAndRevealsKeysWhenReached()
 		{
 			using (WebServer web = new WebServer())
 			{

@@ -13,7 +13,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ViewersTypingTheFightCodeRaiseTheMultiplierAndMoveTheMarkerBetweenFights()
+		public void viewersTypingTheFightCodeRaiseTheMultiplierAndMoveTheMarkerBetweenFights()
 		{
 			HeroStateTests.buildHero();
 			string root = Path.Combine(Path.GetTempPath(), "game-www-" + System.Guid.NewGuid().ToString("N"));

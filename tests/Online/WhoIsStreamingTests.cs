@@ -8,7 +8,7 @@ namespace Game.Tests
 	public class WhoIsStreamingTests
 	{
 		[Fact]
-		public void ShowsTheTopThreeLiveStreamsAndTotalsAndHidesWhenNone()
+		public void showsTheTopThreeLiveStreamsAndTotalsAndHidesWhenNone()
 		{
 			Engine.Reset();
 			using (WebServer web = new WebServer())

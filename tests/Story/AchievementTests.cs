@@ -7,7 +7,7 @@ namespace Game.Tests
 	public class AchievementTests
 	{
 		[Fact]
-		public void ASaveWithoutAchievements_GetsThemFromTheShippedDb_KeepsItsOwnData_AndNothingUnlocksInTheDemo()
+		public void aSaveWithoutAchievementsGetsThemFromTheShippedDbKeepsItsOwnDataAndNothingUnlocksInTheDemo()
 		{
 			TestSetup.firstStart();
 			XmlDocument save = new XmlDocument();

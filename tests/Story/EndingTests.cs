@@ -28,7 +28,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Finish_UnlocksItsAchievementsAndHardcore_StartsANewSave_AndAsksForTheEndingCutscene()
+		public void finishUnlocksItsAchievementsAndHardcoreStartsANewSaveAndAsksForTheEndingCutscene()
 		{
 			FinishGameObject finish = endingObject<FinishGameObject>();
 			setting("difficulty", "3");
@@ -47,7 +47,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SecretEnding_OnlyOnFloorMinus7_AsksForTheFourthEnding()
+		public void secretEndingOnlyOnFloorMinus7AsksForTheFourthEnding()
 		{
 			SuperSecretEndingItem item = endingObject<SuperSecretEndingItem>();
 			setting("difficulty", "4");
@@ -65,7 +65,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void DemoEnd_TakesTheTape_AndAsksForFinish()
+		public void demoEndTakesTheTapeAndAsksForFinish()
 		{
 			DemoEndComponent end = endingObject<DemoEndComponent>();
 			end.action();

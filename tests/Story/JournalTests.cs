@@ -6,7 +6,7 @@ namespace Game.Tests
 	public class JournalTests
 	{
 		[Fact]
-		public void Journal_ListsTheFoundNotes_MarksNewOnes_AndOpensANoteFullScreen()
+		public void journalListsTheFoundNotesMarksNewOnesAndOpensANoteFullScreen()
 		{
 			Transform ui = QuestTests.scene();
 			CharacterData model = Character.getInstance().model;
@@ -42,7 +42,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Dictaphone_PlaysTheFoundRecordingsInOrder_WithSubtitles_AndStops()
+		public void dictaphonePlaysTheFoundRecordingsInOrderWithSubtitlesAndStops()
 		{
 			Transform ui = QuestTests.scene();
 			Engine.Step(1f / 30);

@@ -71,7 +71,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void DeadMan_OpensItsWindow_FallsThenGivesItsLoot_AndItsPhoneQuestIsDone()
+		public void deadManOpensItsWindowFallsThenGivesItsLootAndItsPhoneQuestIsDone()
 		{
 			Transform ui = scene();
 			QuestsManager.getI.startNextQuest(40);
@@ -108,7 +108,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Trader_WantsOneItemAndOffers_Another_AcceptingSwapsThem()
+		public void traderWantsOneItemAndOffersAnotherAcceptingSwapsThem()
 		{
 			Transform ui = scene();
 			QuestBeginer trader = roomObject<QuestBeginer>("change_man", 40);
@@ -138,7 +138,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void GuardRoom_ClosesOnEscape_WithItsAchievement_AndStaysUnused()
+		public void guardRoomClosesOnEscapeWithItsAchievementAndStaysUnused()
 		{
 			Transform ui = scene();
 			QuestBeginer guard = roomObject<QuestBeginer>("guard_room", 40);
@@ -151,7 +151,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Terminal_AsksTheQuestion_TakesAnswersOnKeys_ShowsTheFollowUp_AndGivesNothingButExperience()
+		public void terminalAsksTheQuestionTakesAnswersOnKeysShowsTheFollowUpAndGivesNothingButExperience()
 		{
 			Transform ui = scene();
 			QuestBeginer pc = roomObject<QuestBeginer>("pc_dialog", 40);
@@ -186,7 +186,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void LastTerminal_DeniesAWrongPassword_TakesTheRightOne_AndTypesOutTheEnding()
+		public void lastTerminalDeniesAWrongPasswordTakesTheRightOneAndTypesOutTheEnding()
 		{
 			Transform ui = scene();
 			QuestBeginer pc = roomObject<QuestBeginer>("last_pc", 40);
@@ -218,7 +218,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Phone_Rings_ShowsTheFloorsNextMessage_OpensIt_CountsIt_AndItsQuestAdvances()
+		public void phoneRingsShowsTheFloorsNextMessageOpensItCountsItAndItsQuestAdvances()
 		{
 			Transform ui = scene();
 			DbObject smsCount = DbManager.instance.getDataFromTable("achievement_vars", "name", "sms_count");
