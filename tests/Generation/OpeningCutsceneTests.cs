@@ -104,5 +104,16 @@ namespace Game.Tests
 			Assert.Contains("stop", sounds.receivedEvents);
 			Assert.Equal("main_menu", requestedScene);
 		}
+
+		[Fact]
+		public void theSoundPausesWhenTheGameLosesFocusAndResumesWithIt()
+		{
+			showScene("end_2", true, false);
+			Engine.Step(1f / 30);
+			Engine.Broadcast("OnApplicationPause", true);
+			Assert.True(MasterAudio.isPaused);
+			Engine.Broadcast("OnApplicationFocus", true);
+			Assert.False(MasterAudio.isPaused);
+		}
 	}
 }
