@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The gameplay speed control of the PC UI: each click on it steps to the next scale and tells
-/// "gameplaySpeedChanged" (the hero walks at twice the scale, animations follow it).
+/// "gameplaySpeedChanged" (the hero walks at twice the scale, animations follow the gameplay speed
+/// it sets).
 /// </summary>
 public class UI_PC_SpeedSwitcher : MonoBehaviour
 {
@@ -26,6 +27,7 @@ public class UI_PC_SpeedSwitcher : MonoBehaviour
 	public void setScale(float scale)
 	{
 		currentGameplaySpeedScale = scale;
+		EnemiesManager.getI.currentGameplaySpeed = scale;
 		if (scaleText != null)
 		{
 			scaleText.text = "x" + scale;

@@ -1,27 +1,30 @@
 using UnityEngine;
 
 /// <summary>
-/// The weapon switcher of the PC UI: shown while enemies are near ("showWeaponsChanger" /
-/// "hideWeaponsChanger"), it offers the hero's two fight slots; a click on a slot takes its weapon
-/// and tells "weaponChangedByChanger".
+/// The weapon switcher of the PC UI (object "weapons_changer"): shown with the inventory and while
+/// enemies are near ("showWeaponsChanger" / "hideWeaponsChanger"), its two fight slots show the
+/// hero's fight items with the current weapon selected. A click on a slot takes its weapon and
+/// tells "weaponChangedByChanger"; a right click empties the slot.
 /// </summary>
 public class UI_PC_WeaponsChanger : MonoBehaviour
 {
 	public string currentWeaponName = "hands";
-	public tk2dUIItem firstSlotButton;
-	public tk2dUIItem secondSlotButton;
-	public tk2dTextMesh firstSlotText;
-	public tk2dTextMesh secondSlotText;
+	public UI_PC_FightingItem firstItem;
+	public UI_PC_FightingItem secondItem;
 
 	void Awake()
 	{
 		NotificationCenter.getI.addCallback("showWeaponsChanger", show);
 		NotificationCenter.getI.addCallback("hideWeaponsChanger", hide);
 		NotificationCenter.getI.addCallback("refreshWeaponsChanger", refresh);
-		if (firstSlotButton != null)
-			firstSlotButton.OnClick += chooseFirst;
-		if (secondSlotButton != null)
-			secondSlotButton.OnClick += chooseSecond;
+		foreach (UI_PC_FightingItem item in new[] { firstItem, secondItem })
+		{
+			item.onClick_evnt += choose;
+			item.onRightClick_evnt += empty;
+			item.onChanged_evnt += changed;
+		}
+		// Hidden until shown; the slots wake with it.
+		gameObject.SetActive(false);
 	}
 
 	void OnDestroy()
@@ -44,39 +47,32 @@ public class UI_PC_WeaponsChanger : MonoBehaviour
 
 	private void refresh(Object sender_in = null)
 	{
-		if (Character.getInstance() == null)
+		if (!gameObject.activeSelf)
 			return;
 
 		CharacterData model = Character.getInstance().model;
 		currentWeaponName = model.current_weapon;
-		setText(firstSlotText, model.fightingItemFirst);
-		setText(secondSlotText, model.fightingItemSecond);
+		firstItem.setItem(model.fightingItemFirst);
+		secondItem.setItem(model.fightingItemSecond);
+		firstItem.setSelected(firstItem.currentItem == currentWeaponName);
+		secondItem.setSelected(secondItem.currentItem == currentWeaponName);
 	}
 
-	private void setText(tk2dTextMesh text, string value)
+	private void choose(UI_PC_FightingItem item)
 	{
-		if (text == null)
-			return;
-		text.text = value;
-		text.Commit();
-	}
-
-	public void chooseFirst()
-	{
-		choose(Character.getInstance().model.fightingItemFirst);
-	}
-
-	public void chooseSecond()
-	{
-		choose(Character.getInstance().model.fightingItemSecond);
-	}
-
-	private void choose(string weaponName)
-	{
-		if (weaponName == string.Empty || weaponName == currentWeaponName)
-			return;
-
-		currentWeaponName = weaponName;
+		currentWeaponName = item.currentItem;
+		firstItem.setSelected(item == firstItem);
+		secondItem.setSelected(item == secondItem);
 		NotificationCenter.getI.postNotification("weaponChangedByChanger", this);
+	}
+
+	private void empty(UI_PC_FightingItem item)
+	{
+		item.setItemInInventory(string.Empty);
+	}
+
+	private void changed(UI_PC_FightingItem item)
+	{
+		refresh();
 	}
 }

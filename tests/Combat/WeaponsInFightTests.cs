@@ -54,38 +54,28 @@ namespace Game.Tests
 		public void aQuickUseSlotShowsTheWeaponsDamageFromItsRangeAndTheHerosSpecs()
 		{
 			Character hero = HeroStateTests.buildHero();
-			GameObject item = new GameObject("fighting_item_2");
-			item.SetActive(false);
-			foreach (string part in new[] { "icon", "name_txt", "description_txt", "selected", "not_set_img", "plus", "half_damage", "bonus", "bonus/TextMesh0" })
-			{
-				GameObject go = new GameObject(part.Substring(part.LastIndexOf('/') + 1));
-				go.transform.parent = part.Contains("/") ? item.transform.Find("bonus") : item.transform;
-				if (part == "icon")
-					go.AddComponent<tk2dSprite>();
-				else if (part.EndsWith("txt") || part.EndsWith("TextMesh0"))
-					go.AddComponent<tk2dTextMesh>();
-			}
-			UI_PC_FightingItem slot = item.AddComponent<UI_PC_FightingItem>();
-			item.SetActive(true);
+			NotificationCenter.getI.postNotification("showWeaponsChanger", null);
+			Transform item = GameObject.Find("UI").transform.Find("weapons_changer/item_2");
+			UI_PC_FightingItem slot = item.GetComponent<UI_PC_FightingItem>();
 
 			// Knife 2-4, dexterity 1 meets its need: +0.5 (dexterity times the bonus factor).
 			slot.setItem("knife");
 			Assert.Equal("knife", hero.model.fightingItemSecond);
-			Assert.Equal("knife", item.transform.Find("icon").GetComponent<tk2dSprite>().spriteName);
-			Assert.Equal("Damage: 2.5 - 4.5", item.transform.Find("description_txt").GetComponent<tk2dTextMesh>().text);
-			Assert.Equal("+0.5", item.transform.Find("bonus/TextMesh0").GetComponent<tk2dTextMesh>().text);
+			Assert.Equal("knife", item.Find("icon").GetComponent<tk2dSprite>().spriteName);
+			Assert.Equal("Damage: 2.5 - 4.5", item.Find("description_txt").GetComponent<tk2dTextMesh>().text);
+			Assert.Equal("+0.5", item.Find("bonus/TextMesh0").GetComponent<tk2dTextMesh>().text);
 
 			// Without the dexterity the knife does two thirds and shows the half-damage mark.
 			DbObject specs = hero.model.getSpecs();
 			specs.setDataValue("dexterity", "0");
 			DbManager.instance.save(specs);
 			slot.refresh();
-			Assert.Equal("Damage: 1.3 - 2.7", item.transform.Find("description_txt").GetComponent<tk2dTextMesh>().text);
-			Assert.True(item.transform.Find("half_damage").gameObject.activeSelf);
+			Assert.Equal("Damage: 1.3 - 2.7", item.Find("description_txt").GetComponent<tk2dTextMesh>().text);
+			Assert.True(item.Find("half_damage").gameObject.activeSelf);
 
 			slot.setItem(string.Empty);
 			Assert.Equal(string.Empty, hero.model.fightingItemSecond);
-			Assert.True(item.transform.Find("not_set_img").gameObject.activeSelf);
+			Assert.True(item.Find("not_set_img").gameObject.activeSelf);
 		}
 	}
 }

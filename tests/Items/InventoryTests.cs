@@ -86,10 +86,10 @@ namespace Game.Tests
 			Assert.Equal("bat", (hero.model.getInventory()[0] as DbObject).getDataValue("identity"));
 			Assert.Equal(new Vector3(0, -14, 0), ItemsScene.icon("bat").transform.localPosition);
 
-			GameObject slot = fightSlot(inventory);
-			ItemsScene.drag("knife", slot.transform);
+			Transform slot = inventory.parent.Find("weapons_changer/item_2");
+			ItemsScene.drag("knife", slot);
 			Assert.Equal("knife", hero.model.fightingItemSecond);
-			Assert.Equal("knife", slot.transform.Find("icon").GetComponent<tk2dSprite>().CurrentSprite.name);
+			Assert.Equal("knife", slot.Find("icon").GetComponent<tk2dSprite>().CurrentSprite.name);
 
 			Transform trash = inventory.Find("trash");
 			tk2dSprite bin = trash.Find("icon").GetComponent<tk2dSprite>();
@@ -109,27 +109,6 @@ namespace Game.Tests
 			// Let go over nothing, the item stays and its icon comes back.
 			ItemsScene.drag("water", inventory.Find("CloseInvButton"));
 			Assert.True(ItemsScene.icon("water").transform.Find("icon").gameObject.activeSelf);
-		}
-
-		/// <summary>
-		/// The second quick weapon slot of the weapons changer, beside the bag.
-		/// </summary>
-		static GameObject fightSlot(Transform inventory)
-		{
-			GameObject slot = new GameObject("fighting_item_2");
-			slot.transform.parent = inventory.parent;
-			slot.transform.position = inventory.position + new Vector3(-300, -250, 0);
-			slot.AddComponent<BoxCollider>().size = new Vector3(60, 60, 1);
-			foreach (string name in new[] { "icon", "selected", "not_set_img", "plus", "half_damage", "bonus", "name_txt", "description_txt" })
-				new GameObject(name).transform.parent = slot.transform;
-			slot.transform.Find("icon").gameObject.AddComponent<tk2dSprite>();
-			slot.transform.Find("name_txt").gameObject.AddComponent<tk2dTextMesh>();
-			slot.transform.Find("description_txt").gameObject.AddComponent<tk2dTextMesh>();
-			GameObject bonusText = new GameObject("TextMesh0");
-			bonusText.transform.parent = slot.transform.Find("bonus");
-			bonusText.AddComponent<tk2dTextMesh>();
-			slot.AddComponent<UI_PC_FightingItem>();
-			return slot;
 		}
 	}
 }
