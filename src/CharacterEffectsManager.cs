@@ -6,11 +6,8 @@ using UnityEngine;
 /// </summary>
 public class CharacterEffectsManager : MonoBehaviour
 {
-	public string lastEffect = string.Empty;
-
 	public void playEffect(string effectName)
 	{
-		lastEffect = effectName;
 		SkeletonAnimation effect = GetComponent<SkeletonAnimation>();
 		if (effect == null)
 			return;

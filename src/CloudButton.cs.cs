@@ -259,9 +259,8 @@ public class CloudButton : MonoBehaviour
         {
             if (cloudMenu.syncSuccessWindow.activeInHierarchy)
             {
-                // "LBCloud_time" holds the code's expiry, so the value is 300 plus the seconds
-                // left: 125 left gives minutes 425/60-5 = 2 and seconds 5.
-                int minutes = (300 - (LBCloudSync.GetDateTicksInSeconds() - PlayerPrefs.GetInt("LBCloud_time"))) / 60 - 5;
+                // Seconds left are 300 minus the time since "LBCloud_time".
+                int minutes = (300 - (LBCloudSync.GetDateTicksInSeconds() - PlayerPrefs.GetInt("LBCloud_time"))) / 60;
                 int seconds = (300 - (LBCloudSync.GetDateTicksInSeconds() - PlayerPrefs.GetInt("LBCloud_time"))) % 60;
 
                 // Leaves the code window once both values reach zero.

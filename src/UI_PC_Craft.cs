@@ -23,6 +23,8 @@ public class UI_PC_Craft : MonoBehaviour
 		this.resetCraftResult(null);
 		NotificationCenter.getI.addCallback("resetCraftResult", new NotificationCenter.callback(this.resetCraftResult));
 		NotificationCenter.getI.addCallback("clearCraftSlots", new NotificationCenter.callback(this.clearCraftSlots));
+		NotificationCenter.getI.addCallback("showCraftSlotHelpers", new NotificationCenter.callback(this.showCraftSlotHelpers));
+		NotificationCenter.getI.addCallback("hideCraftSlotHelpers", new NotificationCenter.callback(this.hideCraftSlotHelpers));
 	}
 	private void craftItems()
 	{

@@ -112,9 +112,6 @@ namespace UnityEngine
 				if (!c.destroyed && c.go.activeInHierarchy) Message(c, message, args);
 		}
 
-		// The root objects of the scene, in creation order.
-		public static GameObject[] Roots() { return roots.ToArray(); }
-
 		// ---- scene walking ----
 
 		internal static IEnumerable<GameObject> Subtree(GameObject g)

@@ -84,5 +84,27 @@ namespace Game.Tests
 				CultureInfo.CurrentUICulture = culture;
 			}
 		}
+
+		[Fact]
+		public void aSaveOlderThanTheShippedOneIsReplacedAtStart()
+		{
+			TestSetup.firstStart();
+			DbObject settings = DbManager.instance.fetch("settings")[0] as DbObject;
+			settings.setDataValue("db_version", "0");
+			settings.setDataValue("music", "30");
+			DbManager.instance.save(settings);
+			DbManager.instance.flush();
+
+			buildBootScene();
+			Engine.Step(0.1f);
+			Assert.Equal("100", (DbManager.instance.fetch("settings")[0] as DbObject).getDataValue("music"));
+
+			settings = DbManager.instance.fetch("settings")[0] as DbObject;
+			settings.setDataValue("music", "30");
+			DbManager.instance.save(settings);
+			buildBootScene();
+			Engine.Step(0.1f);
+			Assert.Equal("30", (DbManager.instance.fetch("settings")[0] as DbObject).getDataValue("music"));
+		}
 	}
 }

@@ -89,8 +89,8 @@ namespace Game.Tests
 				Assert.Equal("2", hero.model.getSpecs().getDataValue(skill));
 			}
 			Assert.Equal("0", hero.model.getSpecs().getDataValue("free_skill_points"));
-			Assert.Equal(LanguageManager.Instance.GetTextValue("Speed") + ": 2", panel.Find("speed/num").GetComponent<tk2dTextMesh>().text);
-			Assert.Equal("+5%" + LanguageManager.Instance.GetTextValue("accuracy_main_spec"), panel.Find("accuracy/info").GetComponent<tk2dTextMesh>().text);
+			Assert.Equal("Speed: 2", panel.Find("speed/num").GetComponent<tk2dTextMesh>().text);
+			Assert.Equal("+5% hit chance", panel.Find("accuracy/info").GetComponent<tk2dTextMesh>().text);
 			Assert.False(panel.Find("speed/plus").gameObject.activeSelf);
 			Assert.False(ui.Find("CharacterInfo/level_up").gameObject.activeSelf);
 		}

@@ -93,7 +93,10 @@ namespace Game.Tests
 
 			Transform trash = inventory.Find("trash");
 			tk2dSprite bin = trash.Find("icon").GetComponent<tk2dSprite>();
+			GameObject craftSlotPlus = inventory.Find("craft/ingredient_1/plus").gameObject;
 			ItemsScene.icon("bat").GetComponent<tk2dUIItem>().SimulateClick();
+			// A held item marks the empty craft slots it could go into.
+			Assert.True(craftSlotPlus.activeSelf);
 			trash.gameObject.SendMessage("OnMouseOver");
 			Assert.Equal(Color.red, bin.color);
 			Engine.SetMouse(trash.position, true);
@@ -109,6 +112,7 @@ namespace Game.Tests
 			// Let go over nothing, the item stays and its icon comes back.
 			ItemsScene.drag("water", inventory.Find("CloseInvButton"));
 			Assert.True(ItemsScene.icon("water").transform.Find("icon").gameObject.activeSelf);
+			Assert.False(craftSlotPlus.activeSelf);
 		}
 	}
 }

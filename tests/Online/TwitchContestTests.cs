@@ -35,11 +35,11 @@ namespace Game.Tests
 		{
 			using (WebServer web = new WebServer())
 			{
-				web.SetStream("Skyhill", "alpha", 30);
-				web.SetStream("Skyhill", "beta", 10);
-				web.SetValue("Skyhill", "cur_challenge", 1);
-
 				TwitchContest c = contest(web, "no_contest.xml");
+				string game = TwitchApi.Instance.GameName;
+				web.SetStream(game, "alpha", 30);
+				web.SetStream(game, "beta", 10);
+				web.SetValue(game, "cur_challenge", 1);
 				Engine.Run(TwitchApi.RefreshSeconds);
 				Frames.Until(() => false, 1);
 				Assert.Equal("", c.currentViewsTxt.text);
@@ -52,10 +52,10 @@ namespace Game.Tests
 				Assert.Equal("80% is DONE!", c.pecentOfDone.text);
 				Assert.False(rewards.gameObject.activeSelf);
 
-				web.SetStream("Skyhill", "gamma", 60);
+				web.SetStream(game, "gamma", 60);
 				Engine.Run(TwitchApi.RefreshSeconds);
 				Assert.True(Frames.Until(() => rewards.gameObject.activeSelf));
-				Assert.True(Frames.Until(() => web.GetValue("Skyhill", "cur_challenge") == 2));
+				Assert.True(Frames.Until(() => web.GetValue(game, "cur_challenge") == 2));
 				Transform keys = rewards.FindChild("keys");
 				for (int i = 1; i <= 6; i++)
 					Assert.Equal(i <= 5 ? "00000-0000-0000" : "", keys.FindChild("key_" + i).GetComponent<tk2dTextMesh>().text);

@@ -14,13 +14,14 @@ namespace Game.Tests
 			using (WebServer web = new WebServer())
 			{
 				TwitchApi.ApiUrl = web.Url;
-				web.SetStream("Skyhill", "alpha", 12);
-				web.SetStream("Skyhill", "beta", 40);
-				web.SetStream("Skyhill", "gamma", 7);
-				web.SetStream("Skyhill", "delta", 25);
-				web.SetStream("Another game", "omega", 900);
 				GameObject panel = new GameObject("who_is_streaming");
 				TwitchWhoIsStreaming who = panel.AddComponent<TwitchWhoIsStreaming>();
+				string game = TwitchApi.Instance.GameName;
+				web.SetStream(game, "alpha", 12);
+				web.SetStream(game, "beta", 40);
+				web.SetStream(game, "gamma", 7);
+				web.SetStream(game, "delta", 25);
+				web.SetStream("Another game", "omega", 900);
 				who.inside = new GameObject("inside");
 				who.channelNames = new tk2dTextMesh[3];
 				who.channelViews = new tk2dTextMesh[3];

@@ -62,28 +62,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void anOlderSaveIsReplacedByTheShippedOne()
-		{
-			Engine.Reset();
-			DbManager.instance.deleteAllUserData();
-			DbObject row = settings;
-			row.setDataValue("db_version", "0");
-			row.setDataValue("music", "30");
-			DbManager.instance.save(row);
-			DbManager.instance.flush();
-
-			SavesManager.getI.checkDbVersion();
-			Assert.Equal("100", settings.getDataValue("music"));
-
-			row = settings;
-			row.setDataValue("music", "30");
-			DbManager.instance.save(row);
-			SavesManager.getI.checkDbVersion();
-			Assert.Equal("30", settings.getDataValue("music"));
-			DbManager.instance.deleteAllUserData();
-		}
-
-		[Fact]
 		public void difficultyIsStoredAndANewGameResetsOnlyTheRunsTables()
 		{
 			Engine.Reset();
