@@ -25,8 +25,16 @@ namespace Game.Tests
 			quest.setDataValue("state", "active");
 			DbManager.instance.save(quest);
 
+			// Shadows show only in a fight: the sleeping enemy's is hidden at 0.75 and grows back as it wakes.
+			Transform heroShadow = hero.transform.Find("shadow"), enemyShadow = enemy.transform.Find("shadow");
+			Assert.False(heroShadow.gameObject.activeSelf);
+			Assert.False(enemyShadow.gameObject.activeSelf);
+			Assert.Equal(0.75f, enemyShadow.localScale.y);
+
 			CombatScene.walkTo(50, "center");
 			CombatScene.runWhile(() => hero.fightingManager.fightingIterationIsInProgress || !hero.isReadyForAttack, 5f);
+			Assert.True(heroShadow.gameObject.activeSelf && enemyShadow.gameObject.activeSelf);
+			Assert.InRange(enemyShadow.localScale.y, 1f, 1.01f);
 			Assert.True(hero.fightingManager.fightingIsBegin);
 			Assert.Equal(95f, hero.model.health);
 			Assert.True(leftRoom.IsLockedByEnemy);
@@ -65,6 +73,10 @@ namespace Game.Tests
 			CombatScene.runWhile(() => hero.isLockedForMoving || hero.isReadyForAttack, 5f);
 			Assert.False(hero.fightingManager.fightingIsBegin);
 			Assert.False(hero.isLockedForMoving);
+			// The dead enemy's shadow shrinks away, the hero's shrinks and hides.
+			Assert.Null(enemy.transform.Find("shadow"));
+			Assert.False(heroShadow.gameObject.activeSelf);
+			Assert.InRange(heroShadow.localScale.y, 0.74f, 0.75f);
 			Assert.Equal("dead_not_used", enemy.state);
 			Assert.Equal("15", hero.model.getSpecs().getDataValue("experience_points"));
 			Assert.Contains("+15 exp", CombatScene.floatingTexts());

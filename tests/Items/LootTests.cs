@@ -60,6 +60,25 @@ namespace Game.Tests
 			Assert.Equal("Nothing here.", ItemsScene.ui.Find("talking_text").GetComponent<tk2dTextMesh>().text);
 		}
 
+		[Fact]
+		public void aPieceOfThePhotoShowsTheManiacsNoteASecondLater()
+		{
+			Character hero = ItemsScene.build();
+			Transform showcase = ItemsScene.ui.Find("Modal/journal_showcase");
+			Transform bag = ItemsScene.openInventory();
+			new GameObject("box").AddComponent<DropGeneragor>().getDrop("piece_of_photo_3");
+			Assert.Equal(0, hero.model.checkInventoryContainsItem("piece_of_photo_3"));
+			Engine.Run(0.9f);
+			Assert.False(showcase.gameObject.activeSelf);
+			Assert.True(bag.gameObject.activeSelf);
+
+			Engine.Run(0.2f);
+			Assert.True(showcase.gameObject.activeSelf);
+			Assert.False(bag.gameObject.activeSelf);
+			Assert.Equal("Photo 3", showcase.Find("text_showcase/name_txt").GetComponent<tk2dTextMesh>().text);
+			Assert.Equal(0f, Time.timeScale);
+		}
+
 		static LootItem findLoot()
 		{
 			foreach (Transform child in ItemsScene.ui)

@@ -89,6 +89,23 @@ namespace Game.Tests
 					NotificationCenter.getI.postNotification("noEnemyInRoom", null);
 					Assert.False(twitcher.fightBlock.activeSelf);
 					Assert.True(noFight.activeSelf);
+
+					// Held in the zone for ten seconds, the marker wins the prize the zone shows.
+					string prize = twitcher.zone.transform.Find("icon").GetComponent<tk2dSprite>().spriteName;
+					twitcher.marker.transform.localPosition = twitcher.zone.transform.localPosition;
+					chat.Say("mychannel", "viewer_b", "111");
+					Assert.True(Frames.Until(() => twitcher.timerTxt.gameObject.activeSelf));
+					Assert.Equal("10", twitcher.timerTxt.text);
+					Engine.Run(9.5f);
+					Assert.Empty(Character.getInstance().model.getInventory());
+					Engine.Run(0.6f);
+					Assert.Equal(prize, (Character.getInstance().model.getInventory()[0] as DbObject).getDataValue("identity"));
+					string flying = null;
+					foreach (Transform child in GameObject.Find("UI").transform)
+						if (child.GetComponent<LootItem>() != null)
+							flying = child.GetComponent<LootItem>().itemName;
+					Assert.Equal(LanguageManager.Instance.GetTextValue("InventoryItemName: " + prize), flying);
+					Assert.DoesNotContain("InventoryItemName", flying);
 				}
 			}
 			finally

@@ -5,11 +5,11 @@ namespace Game.Tests
 	/// <summary>
 	/// The objects the House scene holds, named as the code finds them: the UI root, the navigation
 	/// root with Level (Home, the hero's container, first_floor), the floor template, the viewer and
-	/// GameData. The first frame builds the level from the save.
+	/// GameData; a test may add more before the first frame builds the level from the save.
 	/// </summary>
 	static class LevelScene
 	{
-		internal static Transform build()
+		internal static Transform build(System.Action<Transform> more = null)
 		{
 			new GameObject("THE_GAME").AddComponent<GameplayUI>();
 			GameObject house = new GameObject("House");
@@ -24,6 +24,8 @@ namespace Game.Tests
 			template.name = "Floor";
 			new GameObject("LevelViewer").AddComponent<LevelViewer>();
 			new GameObject("GameData").AddComponent<GameData>();
+			if (more != null)
+				more(level);
 			Engine.Step(0.1f);
 			return level;
 		}
