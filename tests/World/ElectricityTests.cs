@@ -62,6 +62,7 @@ namespace Game.Tests
 				Assert.Null(GameObject.Find("Level").transform.Find("floor_" + n + "/no_electricity"));
 			}
 			Assert.Equal("False", power(5));
+			Assert.Equal("False", DbManager.instance.getDataFromTable("achievements", "name", "achievement_2").getDataValue("is_unlocked"));
 
 			// Without the part: food pays first, then health; it may take a few tries.
 			hero.model.food = 3;
@@ -79,6 +80,8 @@ namespace Game.Tests
 			Assert.Equal(WorldScene.text("Talk: electricity_shield_repaired"), WorldScene.said(hero));
 			for (int n = 5; n > 1; n--)
 				Assert.Equal("True", power(n));
+			// Every floor has power again.
+			Assert.Equal("True", DbManager.instance.getDataFromTable("achievements", "name", "achievement_2").getDataValue("is_unlocked"));
 		}
 	}
 }
