@@ -114,8 +114,8 @@ public class GameUI_PC : MonoBehaviour
 		if (panel == null)
 			return;
 
-		panel.gameObject.SendMessage("setQuestBeginer", sender_in);
 		open(panel.gameObject);
+		panel.gameObject.SendMessage("setQuestBeginer", sender_in);
 	}
 
 	/// <summary>

@@ -8,7 +8,9 @@ using UnityEngine;
 /// <summary>
 /// The skeleton data of a component (no file behind it). Animations and skins are created by name
 /// on first use; the host registers the ones code checks for beforehand with AddAnimations/AddSkins.
+/// An asset: a clone of the component shares it.
 /// </summary>
+[Serializable]
 public class SkeletonDataAsset
 {
 	SkeletonData skeletonData = new SkeletonData(null);
@@ -83,9 +85,13 @@ public class SkeletonAnimation : SkeletonRenderer
 		}
 	}
 
+	/// <summary>
+	/// The state is made once (an animation set before Awake keeps its subscribers).
+	/// </summary>
 	protected override void Initialize()
 	{
-		state = skeletonDataAsset == null ? null : new Spine.AnimationState(skeletonDataAsset.GetAnimationStateData());
+		if (state == null && skeletonDataAsset != null)
+			state = new Spine.AnimationState(skeletonDataAsset.GetAnimationStateData());
 		base.Initialize();
 	}
 

@@ -491,7 +491,8 @@ namespace UnityEngine
 			{
 				for (int j = i + 1; j < boxes.Count; j++)
 				{
-					BoxCollider a = boxes[i], b = boxes[j];
+					// A pair keeps its order however the scene is walked.
+					BoxCollider a = boxes[i].id < boxes[j].id ? boxes[i] : boxes[j], b = ReferenceEquals(a, boxes[i]) ? boxes[j] : boxes[i];
 					if (!a.isTrigger && !b.isTrigger) continue;
 					if (ReferenceEquals(a.go, b.go)) continue;
 					Bounds ba = a.WorldBounds(), bb = b.WorldBounds();
@@ -583,18 +584,32 @@ namespace UnityEngine
 			return t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(object);
 		}
 
-		// Every instance field of the class chain is copied (delegates excepted); references into the
-		// cloned tree are re-pointed, and arrays and lists are copied as new collections.
+		// The serialized fields of the class chain are copied, as the engine does: public or
+		// [SerializeField], not [NonSerialized], of a type it serializes (the engine's own components
+		// keep all their state). References into the cloned tree are re-pointed, and arrays and
+		// lists are copied as new collections; the other fields keep the clone's own initial values.
 		static void CopyFields(Component src, Component dst, Dictionary<object, object> map)
 		{
 			for (Type t = src.GetType(); t != null && !IsEngineBase(t); t = t.BaseType)
 			{
+				bool engineType = t.Namespace == "UnityEngine";
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+					if (!engineType && (f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || !IsSerialized(f.FieldType))) continue;
 					f.SetValue(dst, Remap(f.GetValue(src), map));
 				}
 			}
+		}
+
+		static bool IsSerialized(Type t)
+		{
+			if (typeof(Delegate).IsAssignableFrom(t)) return false;
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+			if (t.IsArray) return t.GetArrayRank() == 1 && IsSerialized(t.GetElementType());
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerialized(t.GetGenericArguments()[0]);
+			if (t.IsValueType) return true;
+			return t.IsSerializable && !typeof(IEnumerable).IsAssignableFrom(t);
 		}
 
 		static object Remap(object v, Dictionary<object, object> map)

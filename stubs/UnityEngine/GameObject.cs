@@ -104,8 +104,12 @@ namespace UnityEngine
 			SendMessage(methodName, null);
 		}
 
+		/// <summary>
+		/// Inactive objects get no messages.
+		/// </summary>
 		public void SendMessage(string methodName, object value)
 		{
+			if (!activeInHierarchy) return;
 			object[] args = value == null ? new object[0] : new object[] { value };
 			foreach (Component c in components.ToArray())
 				if (!c.destroyed) Engine.Message(c, methodName, args);

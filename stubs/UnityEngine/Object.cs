@@ -8,6 +8,8 @@ namespace UnityEngine
 	{
 		string objectName = "";
 		internal bool destroyed;
+		static int lastId;
+		internal readonly int id = ++lastId;
 
 		public virtual string name
 		{
