@@ -104,7 +104,6 @@ public class FightingManager : MonoBehaviour
 		if (target == null)
 			return;
 
-		isFirstPunch = false;
 		int zone = rnd.Next(0, target.zonesPercents.Length);
 		float hitChance = target.zonesPercents[zone] + spec("accuracy") * spec("accuracy_factor");
 		float damage = 0f;
@@ -120,7 +119,9 @@ public class FightingManager : MonoBehaviour
 				damage *= 1 + LivestreamGlobal.getI.damageKoeff * LivestreamGlobal.getI.heroDamageExtraModification;
 			damage = Convert.ToInt32(damage * 10) / 10f;
 		}
+		// An enemy killed by this blow still sees it as the fight's first punch.
 		target.attacked(damage);
+		isFirstPunch = false;
 	}
 
 	private void enemyGetDamageIsEnded(UnityEngine.Object sender_in)
