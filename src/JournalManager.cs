@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// The story notes in the order they are found: the "journal" items of the item catalogue, in
-/// catalogue order.
+/// The storyline notes in the order they are found: the "journal" items of the item catalogue named
+/// STORY_NOTE_N, in catalogue order. Other notes (EXPERIMENT_NOTE_1) drop from their own loot.
 /// </summary>
 public class JournalManager
 {
@@ -23,8 +23,8 @@ public class JournalManager
 	}
 
 	/// <summary>
-	/// The identity of the first note not in the hero's journal yet; empty (nothing to drop) once
-	/// every note is found.
+	/// The identity of the first storyline note not in the hero's journal yet; empty (nothing to
+	/// drop) once every one is found.
 	/// </summary>
 	public string getNextJournalItem()
 	{
@@ -32,7 +32,7 @@ public class JournalManager
 		foreach (DbObject note in DbManager.instance.fetch("game_items"))
 		{
 			string identity = note.getDataValue("identity");
-			if (Character.getInstance().model.checkJournalContainsItem(identity) == -1)
+			if (identity.StartsWith("STORY_NOTE_") && Character.getInstance().model.checkJournalContainsItem(identity) == -1)
 				return identity;
 		}
 		return string.Empty;

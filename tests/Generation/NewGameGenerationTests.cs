@@ -92,6 +92,8 @@ namespace Game.Tests
 			foreach (string story in new[] { "dead_man", "change_man", "pc_dialog", "last_pc", "guard_room", "storage_locker" })
 				Assert.Single(placed[story]);
 			Assert.InRange(Convert.ToInt32(placed["dead_man"].Single().getDataValue("floor_index")), 10, 49);
+			// Papers hold the storyline notes: enough of them for a whole journal.
+			Assert.True(placed["paper"].Count() >= 52);
 
 			string firstRun = layout();
 			generate();

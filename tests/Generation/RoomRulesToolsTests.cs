@@ -52,7 +52,7 @@ namespace Game.Tests
 				XmlNode sideData = saved.SelectSingleNode("//data/left/main_point/var[@name='desk']/point[@name='side']");
 				Assert.Equal("140", sideData.Attributes["x"].Value);
 				Assert.Equal("False", sideData.Attributes["can_empty"].Value);
-				Assert.Equal(2, sideData.SelectNodes("var").Count);
+				Assert.Equal(3, sideData.SelectNodes("var").Count);
 			}
 			finally
 			{

@@ -10,7 +10,7 @@ namespace Game.Tests
 		{
 			Transform ui = QuestTests.scene();
 			CharacterData model = Character.getInstance().model;
-			Assert.Equal("EXPERIMENT_NOTE_1", JournalManager.getI.getNextJournalItem());
+			Assert.Equal("STORY_NOTE_1", JournalManager.getI.getNextJournalItem());
 			model.addJournalItem("EXPERIMENT_NOTE_1");
 			model.addJournalItem("STORY_NOTE_1");
 			Assert.Equal("STORY_NOTE_2", JournalManager.getI.getNextJournalItem());
@@ -39,6 +39,29 @@ namespace Game.Tests
 			Assert.Equal(2, rows.childCount);
 			Assert.False(rows.GetChild(1).Find("new").gameObject.activeSelf);
 			Assert.True(rows.GetChild(0).Find("new").gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void aPaperHoldsTheNextStorylineNoteAndIsGoneOnceTheJournalIsComplete()
+		{
+			Character hero = WorldScene.hero("floor_5");
+			WorldScene.floor(5);
+			hero.model.addJournalItem("STORY_NOTE_1");
+			GameObject paper = WorldScene.place(5, "left", "paper");
+			WorldScene.enter(5, "left");
+			paper.GetComponent<tk2dUIItem>().SimulateClick();
+			Assert.Equal(1, hero.model.checkJournalContainsItem("STORY_NOTE_2"));
+			Assert.Equal(-1, hero.model.checkJournalContainsItem("EXPERIMENT_NOTE_1"));
+			Assert.Equal("used", DbManager.instance.getDataFromTable("room_objects", "name", "paper").getDataValue("state"));
+
+			// Every storyline note found (the experiment note is optional): the room wakes without it.
+			for (int n = 3; n <= 51; n++)
+				hero.model.addJournalItem("STORY_NOTE_" + n);
+			Assert.Equal("", JournalManager.getI.getNextJournalItem());
+			WorldScene.enter(5, "left");
+			Engine.Step(1f / 30);
+			Assert.Null(GameObject.Find("Level").transform.Find("floor_5/room_left/items/paper"));
+			Assert.Null(DbManager.instance.getDataFromTable("room_objects", "name", "paper"));
 		}
 
 		[Fact]
