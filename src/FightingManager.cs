@@ -139,28 +139,39 @@ public class FightingManager : MonoBehaviour
 		if (enemy == target)
 			target = null;
 		enemiesTurn.Remove(enemy);
-
-		if (!isCheck)
-		{
-			// A creature takes the dead one's place; the fight goes on with it.
-			isCheck = true;
-			fightingIterationIsInProgress = false;
-			return;
-		}
+		bool isCreatureComing = !isCheck;
+		isCheck = true;
 
 		if (livingEnemies().Count == 0)
 		{
-			endFight();
+			if (isCreatureComing)
+				// A creature takes the dead one's place; the fight goes on with it.
+				fightingIterationIsInProgress = false;
+			else
+				endFight();
 		}
 		else if (!isEnemiesTurn)
 		{
-			startEnemiesTurn();
+			isEnemiesTurn = true;
+			enemiesTurn = livingEnemies();
+			StartCoroutine(nextEnemyAttackAfterDeath());
 		}
 		else if (enemy == attacker)
 		{
 			// It died of its own strike: the next one strikes.
-			nextEnemyAttack();
+			StartCoroutine(nextEnemyAttackAfterDeath());
 		}
+	}
+
+	/// <summary>
+	/// Right after a death the room puts its living enemies to sleep and wakes them (idle), which
+	/// would cut short a strike begun at once: the next one strikes a frame later.
+	/// </summary>
+	private IEnumerator nextEnemyAttackAfterDeath()
+	{
+		yield return null;
+		if (isEnemiesTurn)
+			nextEnemyAttack();
 	}
 
 	private void startEnemiesTurn()
