@@ -13,6 +13,7 @@ public class RandomRoomGenerator
 {
 	private System.Random rnd = new System.Random();
 	private XmlDocument data;
+	private DateTime dataTime;
 	private string[] roomTypesList = {"left", "right", "center"};
 
 	public RandomRoomGenerator()
@@ -30,12 +31,17 @@ public class RandomRoomGenerator
 	}
 
 	/// <summary>
-	/// Read again for every room, so the preview follows the editor's last save.
+	/// Read again whenever the file changed, so the preview follows the editor's last save.
 	/// </summary>
 	private void loadData()
 	{
+		string path = Application.dataPath + "/random_editor/data/random_editor_data.xml";
+		DateTime time = System.IO.File.GetLastWriteTimeUtc(path);
+		if (data != null && time == dataTime)
+			return;
 		data = new XmlDocument();
-		data.Load(Application.dataPath + "/random_editor/data/random_editor_data.xml");
+		data.Load(path);
+		dataTime = time;
 	}
 
 	/// <summary>
