@@ -265,22 +265,24 @@ public class FightingManager : MonoBehaviour
 	/// </summary>
 	private void noEnemyInRoom(UnityEngine.Object sender_in)
 	{
-		target = null;
-		enemiesTurn.Clear();
-		isEnemiesTurn = false;
+		stopExchange();
 		isLastStrike = false;
-		fightingIterationIsInProgress = false;
 		currentEnemies = new ArrayList();
 	}
 
 	private void endFight()
 	{
+		stopExchange();
+		if (fightingIsBegin)
+			character.fightingIsEnded();
+	}
+
+	private void stopExchange()
+	{
 		target = null;
 		enemiesTurn.Clear();
 		isEnemiesTurn = false;
 		fightingIterationIsInProgress = false;
-		if (fightingIsBegin)
-			character.fightingIsEnded();
 	}
 
 	private List<BaseEnemy> livingEnemies()
