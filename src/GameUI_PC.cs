@@ -23,6 +23,8 @@ public class GameUI_PC : MonoBehaviour
 		{ "showQuestPhone", "", "Modal/phone" },
 		{ "uiShowElevatorDialog", "uiHideElevatorDialog", "Modal/elevator_dialog" },
 		{ "uiShowElevatorSureMenu", "uiHideElevatorSureMenu", "Modal/elevator_sure_menu" },
+		{ "uiShowTradingMachineSureMenu", "uiHideTradingMachineSureMenu", "Modal/trading_machine_sure_menu" },
+		{ "showLiftMenu", "closeLiftMenu", "Modal/lift_menu" },
 		{ "uiShowSleepingManager", "uiHideSleepingManager", "Modal/sleeping_manager" },
 		{ "showSystemMenu", "hideSystemMenu", "Modal/system_menu" },
 		{ "uiShowTutorialAttack", "", "Modal/tutorials/attack" },
