@@ -51,6 +51,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void aFightGoesOnWithABluntAndAPoleWeaponTakenFromTheChanger()
+		{
+			// Speed and accuracy 40: the hero strikes first and every blow hits.
+			Character hero = CombatScene.build(50, "room_left", new[] { "speed", "40", "accuracy", "40" }, "center:enemy_1");
+			hero.model.fightingItemFirst = "bat";
+			hero.model.fightingItemSecond = "staff";
+			BaseEnemy enemy = CombatScene.enemy(50, "center", "enemy_1");
+			CombatScene.walkTo(50, "center");
+			foreach (string slot in new[] { "item_1", "item_2" })
+			{
+				float before = enemy.health;
+				GameObject.Find("UI").transform.Find("weapons_changer/" + slot).gameObject.SendMessage("OnMouseDown");
+				CombatScene.exchange(enemy);
+				Assert.True(enemy.health < before);
+			}
+			CombatScene.fight(enemy);
+			Assert.True(enemy.isDead);
+		}
+
+		[Fact]
 		public void aQuickUseSlotShowsTheWeaponsDamageFromItsRangeAndTheHerosSpecs()
 		{
 			Character hero = HeroStateTests.buildHero();
