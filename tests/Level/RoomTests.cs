@@ -31,5 +31,19 @@ namespace Game.Tests
 			Assert.False(corpse.isActive);
 			Assert.Equal("door_close", room.Find("door").GetComponent<tk2dSprite>().CurrentSprite.name);
 		}
+
+		[Fact]
+		public void onFloorMinus6WithoutTheDoctorsClothesTheHeroSaysWhy()
+		{
+			Character hero = WorldScene.hero();
+			GameObject floor = WorldScene.child(GameObject.Find("Level"), "floor_-6");
+			floor.AddComponent<AreaObjects>();
+			WorldScene.child(floor, "enemies");
+			WorldScene.child(floor, "items");
+			RoomTrigger trigger = WorldScene.child(floor, "trigger").AddComponent<RoomTrigger>();
+			trigger.linkedRoom = floor;
+			trigger.charHere(false);
+			Assert.Equal("Only doctors go further down. I need a doctor's clothes.", WorldScene.said(hero));
+		}
 	}
 }
