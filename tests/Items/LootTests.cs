@@ -61,13 +61,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void aPieceOfThePhotoShowsTheManiacsNoteASecondLater()
+		public void eachQuarterOfTheTowersWardrobesHidesAPieceOfThePhotoThatShowsTheManiacsNoteASecondLater()
 		{
 			Character hero = ItemsScene.build();
 			Transform showcase = ItemsScene.ui.Find("Modal/journal_showcase");
 			Transform bag = ItemsScene.openInventory();
-			new GameObject("box").AddComponent<DropGeneragor>().getDrop("piece_of_photo_3");
-			Assert.Equal(0, hero.model.checkInventoryContainsItem("piece_of_photo_3"));
+			// Floors 87, 62, 37 and 12: the wardrobes there are searched until the piece comes up.
+			for (int piece = 1; piece <= 4; piece++)
+			{
+				DropGeneragor wardrobe = new GameObject("wardrobe").AddComponent<DropGeneragor>();
+				wardrobe.setConfig(112 - 25 * piece);
+				for (int i = 0; i < 200 && hero.model.checkInventoryContainsItem("piece_of_photo_" + piece) == -1; i++)
+					wardrobe.getDrop();
+				Assert.NotEqual(-1, hero.model.checkInventoryContainsItem("piece_of_photo_" + piece));
+			}
 			Engine.Run(0.9f);
 			Assert.False(showcase.gameObject.activeSelf);
 			Assert.True(bag.gameObject.activeSelf);
@@ -75,7 +82,7 @@ namespace Game.Tests
 			Engine.Run(0.2f);
 			Assert.True(showcase.gameObject.activeSelf);
 			Assert.False(bag.gameObject.activeSelf);
-			Assert.Equal("Photo 3", showcase.Find("text_showcase/name_txt").GetComponent<tk2dTextMesh>().text);
+			Assert.Equal("Photo 4", showcase.Find("text_showcase/name_txt").GetComponent<tk2dTextMesh>().text);
 			Assert.Equal(0f, Time.timeScale);
 		}
 
