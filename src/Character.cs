@@ -39,7 +39,7 @@ public class Character : MonoBehaviour
 	public bool isNearEnemy;															// Персонаж находится рядом с противником.
 	public bool isNearBoss;																// Состояние наличия босса.
 	private bool isDeath;																// Состояние смерти.
-	private string currentState;														// Текущая анимация персонажа.
+	private string currentState = string.Empty;											// Текущая анимация персонажа.
 	private System.Object currentArea;													// Местоположение персонажа.
 	public DbObject takedInventoryItem;													// Инвентарный объект.
 	public EventSounds eventSounds;														// Звук при перемещении и действиях. 

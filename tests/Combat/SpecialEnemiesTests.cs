@@ -74,6 +74,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void aRunSavedWithALiveEnemyThirdInTheHerosRoomLoadsWithTheHeroArmedAndTheFightGoesOn()
+		{
+			Character hero = build(40, "enemy_3", "speed", "40", "dexterity", "40", "accuracy", "40");
+			BaseEnemy third = CombatScene.enemy(40, "left", "enemy_3");
+			Assert.True(hero.isNearEnemy);
+			Engine.Run(3.6f);
+			CombatScene.fight(third);
+			Assert.True(third.isDead);
+		}
+
+		[Fact]
 		public void enemyFiveShootsAMagnumOnLowFloorsAndRunsThreeFloorsAway()
 		{
 			Character hero = build(25, "enemy_5", "speed", "40", "dexterity", "0", "accuracy", "-40");
