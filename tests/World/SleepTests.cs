@@ -49,6 +49,9 @@ namespace Game.Tests
 			bed.AddComponent<tk2dSprite>();
 			bed.AddComponent<Bed>();
 			hero.model.health = 50;
+			// The perk that halves hunger, and poisoned.
+			SettingsManager.getI.passivePerk = "PASSIVE_PERK_2";
+			hero.model.isPoison = true;
 			// Only two bad events, and every night is bad.
 			setRow("random_generation_vars", "name", "bad_events_percent", "value", "101");
 			System.Collections.ArrayList events = DbManager.instance.fetch("events");
@@ -66,15 +69,18 @@ namespace Game.Tests
 			menu.Find("plus").GetComponent<tk2dUIItem>().SimulateClick();
 			menu.Find("plus").GetComponent<tk2dUIItem>().SimulateClick();
 			Assert.Equal("3", menu.Find("hours_txt").GetComponent<tk2dTextMesh>().text);
-			// Each hour: one hunger step (2 food) and 5 health per bed level.
-			Assert.Equal("94/100", hud("energy_info"));
-			Assert.Equal("65/100", hud("health_info"));
+			// Each hour: one hunger step (2 food, halved by the perk; 1 health for the poison) and 5
+			// health per bed level.
+			Assert.Equal("97/100", hud("energy_info"));
+			Assert.Equal("62/100", hud("health_info"));
 			menu.Find("close").GetComponent<tk2dUIItem>().SimulateClick();
 			Assert.False(menu.gameObject.activeSelf);
-			Assert.Equal(100f, hero.model.food);
+			Assert.Equal("100 / 100", hud("energy_info"));
+			Assert.Equal("50 / 100", hud("health_info"));
 
+			hero.model.isPoison = false;
 			tk2dTextMesh night = sleep(bed, 2);
-			Assert.Equal(96f, hero.model.food);
+			Assert.Equal(98f, hero.model.food);
 			string first = EventsManager.getI.currentEventName;
 			Assert.Equal(WorldScene.text(first), night.text);
 			Assert.True(night.color.r > night.color.g);
