@@ -1,6 +1,7 @@
 // Stand-in for the Twitch chat server (IRC): a small loopback IRC server that welcomes its clients,
 // relays joins and channel messages between them and, when a bot user is named, announces the bot
-// joining each channel that a client joins. Tests and the example start it; it never leaves 127.0.0.1.
+// joining each channel that a client joins; a channel without a name is refused (403). Tests and
+// the example start it; it never leaves 127.0.0.1.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -122,6 +123,11 @@ namespace Servers
 					if (arg == null || !arg.StartsWith("#"))
 						break;
 					string channel = arg.Substring(1);
+					if (channel.Length == 0)
+					{
+						send(c, ":" + Host + " 403 " + c.nick + " # :No such channel");
+						break;
+					}
 					lock (clients)
 						c.channels.Add(channel);
 					broadcast(null, channel, ":" + c.nick + "!" + c.nick + "@" + Host + " JOIN #" + channel);

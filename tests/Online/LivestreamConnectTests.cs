@@ -6,7 +6,7 @@ namespace Game.Tests
 {
 	public class LivestreamConnectTests
 	{
-		static UI_LivestreamMenu menu(ChatServer chat)
+		static UI_LivestreamMenu menu(ChatServer chat, string channel = "MyChannel")
 		{
 			Engine.Reset();
 			TwitchIrc.Port = chat.Port;
@@ -21,13 +21,13 @@ namespace Game.Tests
 			m.statusTxt = Frames.Add<tk2dTextMesh>("status", go.transform);
 			go.SetActive(true);
 			Engine.Step(Engine.FrameTime);
-			m.channelInput.Text = "MyChannel";
+			m.channelInput.Text = channel;
 			m.connectButton.SimulateClick();
 			return m;
 		}
 
 		[Fact]
-		public void connectingShowsTheChannelOnceTheBotJoinsAndFailsWithoutIt()
+		public void connectingShowsTheChannelOnceTheBotJoinsAndFailsWithoutItOrWithoutAChannelName()
 		{
 			try
 			{
@@ -44,7 +44,13 @@ namespace Game.Tests
 				}
 				using (ChatServer chat = new ChatServer("example_team_bot"))
 				{
-					UI_LivestreamMenu m = menu(chat);
+					// The chat refuses a channel without a name: the bot joins nowhere.
+					UI_LivestreamMenu m = menu(chat, "");
+					Frames.Until(() => m.statusTxt.text == "FAILED" || LivestreamGlobal.getI.isConnected, 30);
+					Assert.Equal("FAILED", m.statusTxt.text);
+					Assert.False(LivestreamGlobal.getI.isConnected);
+
+					m = menu(chat);
 					Assert.True(Frames.Until(() => LivestreamGlobal.getI.isConnected));
 					Assert.Equal("CONNECTED TO MyChannel", m.statusTxt.text);
 					Assert.Equal(Color.green, m.statusTxt.color);
