@@ -52,6 +52,8 @@ public class GameUI_PC : MonoBehaviour
 			}
 		}
 
+		transform.Find("Bag").GetComponent<tk2dUIItem>().OnClick += openInventory;
+
 		NotificationCenter.getI.addCallback("showQuest", showQuest);
 		NotificationCenter.getI.addCallback("closeQuest", closeQuest);
 		NotificationCenter.getI.addCallback("closeQuestPhone", closeQuest);
@@ -73,6 +75,18 @@ public class GameUI_PC : MonoBehaviour
 		{
 			NotificationCenter.getI.postNotification("showSystemMenu", this);
 		}
+		// After this frame's updates, so the inventory does not close on the same I.
+		if (!_isModal && Input.GetKeyDown(KeyCode.I))
+			Invoke("openInventory", 0);
+	}
+
+	/// <summary>
+	/// The Bag or the I key, with the level-up icon's guards: not in a fight, nothing modal open.
+	/// </summary>
+	private void openInventory()
+	{
+		if (!Character.getInstance().fightingManager.fightingIsBegin && !_isModal)
+			open("Inventory", null);
 	}
 
 	/// <summary>

@@ -77,6 +77,39 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void theBagAndTheIKeyOpenTheInventoryAwayFromHomeButNotInAFightOrOverThePauseMenu()
+		{
+			Character hero = CombatScene.build(60, "room_left", new string[0], "center:enemy_1");
+			ItemsScene.camera();
+			hero.model.addInventoryItem("water", 1);
+			hero.model.food = 50;
+			QuestTests.click(ItemsScene.ui, "Modal/tutorials/markers");
+
+			Transform inventory = ItemsScene.openInventory();
+			ItemsScene.drag("water", inventory.Find("char_info"));
+			Assert.Equal(55f, hero.model.food);
+			QuestTests.key(KeyCode.I);
+			Assert.False(inventory.gameObject.activeSelf);
+			QuestTests.key(KeyCode.I);
+			Assert.True(inventory.gameObject.activeSelf);
+			QuestTests.key(KeyCode.I);
+
+			System.Action neitherOpens = () =>
+			{
+				Assert.False(ItemsScene.openInventory().gameObject.activeSelf);
+				QuestTests.key(KeyCode.I);
+				Assert.False(inventory.gameObject.activeSelf);
+			};
+			QuestTests.key(KeyCode.Escape);
+			neitherOpens();
+			QuestTests.click(ItemsScene.ui, "Modal/system_menu/resume");
+			CombatScene.walkTo(60, "center");
+			QuestTests.click(ItemsScene.ui, "Modal/tutorials/attack");
+			Assert.True(hero.fightingManager.fightingIsBegin);
+			neitherOpens();
+		}
+
+		[Fact]
 		public void draggingSwapsItemsEquipsAFightSlotOrThrowsIntoTheTrash()
 		{
 			Character hero = ItemsScene.build("knife", "bat", "water");

@@ -15,7 +15,7 @@ namespace Game.Tests
 			model.addJournalItem("STORY_NOTE_1");
 			Assert.Equal("STORY_NOTE_2", JournalManager.getI.getNextJournalItem());
 
-			NotificationCenter.getI.postNotification("showInventory", null);
+			QuestTests.click(ui, "Bag");
 			Transform rows = ui.Find("Inventory/journal/ScrollableArea/Content");
 			Assert.Equal(2, rows.childCount);
 			Assert.Equal("Journal: 2/52", ui.Find("Inventory/journal/title").GetComponent<tk2dTextMesh>().text);
