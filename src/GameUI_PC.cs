@@ -52,6 +52,9 @@ public class GameUI_PC : MonoBehaviour
 			}
 		}
 
+		// hideInventory closes the note with the bag; the note's own close goes back to the bag.
+		NotificationCenter.getI.addCallback("hideInventory", sender_in => close("Modal/journal_showcase"));
+		NotificationCenter.getI.addCallback("uiHideJournalShowcase", sender_in => open("Inventory", null));
 		transform.Find("Bag").GetComponent<tk2dUIItem>().OnClick += openInventory;
 
 		NotificationCenter.getI.addCallback("showQuest", showQuest);

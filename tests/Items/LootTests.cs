@@ -61,7 +61,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void aPieceOfThePhotoShowsTheManiacsNoteASecondLater()
+		public void aPieceOfThePhotoShowsTheManiacsNoteASecondLaterAndFromTheBagGoesBackToIt()
 		{
 			Character hero = ItemsScene.build();
 			Transform showcase = ItemsScene.ui.Find("Modal/journal_showcase");
@@ -77,6 +77,18 @@ namespace Game.Tests
 			Assert.False(bag.gameObject.activeSelf);
 			Assert.Equal("Photo 3", showcase.Find("text_showcase/name_txt").GetComponent<tk2dTextMesh>().text);
 			Assert.Equal(0f, Time.timeScale);
+
+			// Found as loot, its note closes alone; used from the bag, it goes back to the bag.
+			Engine.Step(1f / 30);
+			showcase.Find("close").GetComponent<tk2dUIItem>().SimulateClick();
+			Assert.False(showcase.gameObject.activeSelf);
+			Assert.False(ItemsScene.ui.GetComponent<GameUI_PC>()._isModal);
+			ItemsScene.openInventory();
+			ItemsScene.drag("piece_of_photo_3", bag.Find("char_info"));
+			Assert.True(showcase.gameObject.activeSelf);
+			showcase.Find("close").GetComponent<tk2dUIItem>().SimulateClick();
+			Assert.False(showcase.gameObject.activeSelf);
+			Assert.True(bag.gameObject.activeSelf);
 		}
 
 		static LootItem findLoot()

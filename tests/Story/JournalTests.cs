@@ -33,8 +33,7 @@ namespace Game.Tests
 			Engine.Step(1f / 30);
 			showcase.Find("close").GetComponent<tk2dUIItem>().SimulateClick();
 			Assert.False(showcase.gameObject.activeSelf);
-
-			NotificationCenter.getI.postNotification("showInventory", null);
+			Assert.True(ui.Find("Inventory").gameObject.activeSelf);
 			Engine.Step(1f / 30);
 			Assert.Equal(2, rows.childCount);
 			Assert.False(rows.GetChild(1).Find("new").gameObject.activeSelf);
