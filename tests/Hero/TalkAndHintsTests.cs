@@ -49,9 +49,9 @@ namespace Game.Tests
 			Engine.Step(0.1f);
 			Assert.False(marker.activeSelf);
 
-			NotificationCenter.getI.postNotification("showSystemMenu", null);
+			QuestTests.key(KeyCode.Escape);
 			Engine.Step(0.1f);
-			ui.Find("Modal/system_menu/markers").GetComponent<tk2dUIToggleControl>().IsOn = true;
+			ui.Find("Modal/system_menu/markers").GetComponent<tk2dUIItem>().SimulateClick();
 			Engine.Step(0.1f);
 			Assert.True(marker.activeSelf);
 		}
