@@ -54,6 +54,11 @@ public class GameUI_PC : MonoBehaviour
 			}
 		}
 
+		// hideInventory closes the note with the bag; the note's own close goes back to the bag.
+		NotificationCenter.getI.addCallback("hideInventory", sender_in => close("Modal/journal_showcase"));
+		NotificationCenter.getI.addCallback("uiHideJournalShowcase", sender_in => open("Inventory", null));
+		transform.Find("Bag").GetComponent<tk2dUIItem>().OnClick += openInventory;
+
 		NotificationCenter.getI.addCallback("showQuest", showQuest);
 		NotificationCenter.getI.addCallback("closeQuest", closeQuest);
 		NotificationCenter.getI.addCallback("closeQuestPhone", closeQuest);
@@ -75,6 +80,18 @@ public class GameUI_PC : MonoBehaviour
 		{
 			NotificationCenter.getI.postNotification("showSystemMenu", this);
 		}
+		// After this frame's updates, so the inventory does not close on the same I.
+		if (!_isModal && Input.GetKeyDown(KeyCode.I))
+			Invoke("openInventory", 0);
+	}
+
+	/// <summary>
+	/// The Bag or the I key, with the level-up icon's guards: not in a fight, nothing modal open.
+	/// </summary>
+	private void openInventory()
+	{
+		if (!Character.getInstance().fightingManager.fightingIsBegin && !_isModal)
+			open("Inventory", null);
 	}
 
 	/// <summary>

@@ -15,7 +15,7 @@ namespace Game.Tests
 			model.addJournalItem("STORY_NOTE_1");
 			Assert.Equal("STORY_NOTE_2", JournalManager.getI.getNextJournalItem());
 
-			NotificationCenter.getI.postNotification("showInventory", null);
+			QuestTests.click(ui, "Bag");
 			Transform rows = ui.Find("Inventory/journal/ScrollableArea/Content");
 			Assert.Equal(2, rows.childCount);
 			Assert.Equal("Journal: 2/52", ui.Find("Inventory/journal/title").GetComponent<tk2dTextMesh>().text);
@@ -33,8 +33,7 @@ namespace Game.Tests
 			Engine.Step(1f / 30);
 			showcase.Find("close").GetComponent<tk2dUIItem>().SimulateClick();
 			Assert.False(showcase.gameObject.activeSelf);
-
-			NotificationCenter.getI.postNotification("showInventory", null);
+			Assert.True(ui.Find("Inventory").gameObject.activeSelf);
 			Engine.Step(1f / 30);
 			Assert.Equal(2, rows.childCount);
 			Assert.False(rows.GetChild(1).Find("new").gameObject.activeSelf);
