@@ -28,6 +28,8 @@ namespace Game.Tests
 			agent.backButton = Frames.Add<tk2dUIItem>("back", t);
 			agent.syncWindow = new GameObject("sync");
 			agent.syncWindow.transform.parent = t;
+			// Hidden until the ping is answered, so a wait for it is not passed before.
+			agent.syncWindow.SetActive(false);
 			agent.startSyncBtn = Frames.Add<tk2dUIItem>("start", agent.syncWindow.transform);
 			agent.enterCodeBtn = Frames.Add<tk2dUIItem>("enter_code", agent.syncWindow.transform);
 			agent.desyncButton = Frames.Add<tk2dUIItem>("desync", agent.syncWindow.transform);
