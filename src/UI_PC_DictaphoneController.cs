@@ -34,7 +34,8 @@ public class UI_PC_DictaphoneController : MonoBehaviour
 	}
 	private void playNewRecord(object sender_in)
 	{
-		this.refresh();
+		// Stops a record still playing (its clip and its stop timer) before the new one starts.
+		this.stop();
 		// Setting the index to the count selects the newest known record.
 		this.currentRecord = this.knownRecords.Count;
 		this.play();

@@ -98,6 +98,19 @@ namespace Game.Tests
 			Assert.Equal("Day one. The lift is dead, so I take the stairs.", subs.text);
 			dictaphone.Find("icon").GetComponent<tk2dUIItem>().SimulateClick();
 			Assert.False(subs.gameObject.activeSelf);
+
+			// A tape found while a record plays stops that record, and the new one plays in full.
+			dictaphone.Find("icon").GetComponent<tk2dUIItem>().SimulateClick();
+			Engine.Run(10f);
+			DbObject third = DbManager.instance.getDataFromTable("dictaphone", "name", "record_3");
+			third.setDataValue("isKnown", "True");
+			DbManager.instance.save(third);
+			NotificationCenter.getI.postNotification("uiDictaphonePlayLast", null);
+			Assert.Equal(new[] { "stop_dictaphone", "play_record_3_en" }, sounds.receivedEvents.GetRange(sounds.receivedEvents.Count - 2, 2));
+			Engine.Run(15f);
+			Assert.True(subs.gameObject.activeSelf);
+			Engine.Run(6f);
+			Assert.False(subs.gameObject.activeSelf);
 		}
 	}
 }
