@@ -87,7 +87,6 @@ public class UI_PC_Recipes : MonoBehaviour
 			DbObject data = vipUpgrades [i] as DbObject;
 			GameObject recipeObj = Instantiate (recipePrefub) as GameObject;
 			recipeObj.transform.parent = itemsContainer;
-			currentRecipesList.Add (recipeObj.GetComponent<UI_PC_Recipe> ());
 			recipeObj.transform.localPosition = new Vector3 (48 * (numOfCurrentRecipes % 2), Mathf.Floor (numOfCurrentRecipes / 2) * -48, 0);
 			tableID = (tableID != 0) ? 0 : 1;
 			UI_PC_Recipe recipe = recipeObj.GetComponent<UI_PC_Recipe> ();
@@ -96,6 +95,7 @@ public class UI_PC_Recipes : MonoBehaviour
 				Destroy (recipeObj);
 				tableID = (tableID != 0) ? 0 : 1;
 			} else {
+				currentRecipesList.Add (recipe);
 				recipe.onDown_evnt += onRecipeClick;
 				numOfCurrentRecipes++;
 			}
