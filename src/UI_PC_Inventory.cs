@@ -189,9 +189,8 @@ public class UI_PC_Inventory : MonoBehaviour
     }
 
     /// <summary>
-    /// Grows or shrinks the pooled icon list to match the item count. When shrinking, icons leave
-    /// the list without being destroyed, and clear() later destroys them because they are no longer
-    /// listed.
+    /// Grows or shrinks the pooled icon list to match the item count. When shrinking, the surplus
+    /// icons are destroyed as they leave the list, because clear() has already run before a layout.
     /// </summary>
     private void checkInventoryItems(int futureInvItemsCount)
     {
@@ -211,6 +210,7 @@ public class UI_PC_Inventory : MonoBehaviour
             // futureInvItemsCount icons are kept.
             for (int i = this.inventoryItems.Count - 1; i > futureInvItemsCount - 1; i--)
             {
+                UnityEngine.Object.Destroy(this.inventoryItems[i] as GameObject);
                 this.inventoryItems.RemoveAt(i);
             }
         }
