@@ -6,10 +6,9 @@ using UnityEngine;
 public class InvWeaponItem : InvItem
 {	
 	/// <summary>
-	/// This hides InvItem.use() rather than overriding it, so calls made through an InvItem
-	/// reference return true.
+	/// Overrides InvItem.use(), so calls made through an InvItem reference return false too.
 	/// </summary>
-	public virtual bool use()
+	public override bool use()
     {
 		return false;
     }
