@@ -13,7 +13,7 @@ public class GameplayUI : MonoBehaviour {
 	
 	void Awake ()
 	{
-		// Desktop platforms and editors get the PC UI; no other platform builds any UI here.
+		// Desktop platforms and editors get the PC UI; every other platform gets the mobile UI.
 		if (Application.platform == RuntimePlatform.OSXEditor || 
 			Application.platform == RuntimePlatform.OSXPlayer ||
 			Application.platform == RuntimePlatform.WindowsEditor ||
@@ -21,6 +21,8 @@ public class GameplayUI : MonoBehaviour {
 			Application.platform == RuntimePlatform.LinuxPlayer 
 			)
 			configuratePC();
+		else
+			configurateMobile();
 		
 	}
 		
