@@ -56,7 +56,7 @@ public class UI_PC_CharacterInfo:MonoBehaviour{
 		NotificationCenter.getI.addCallback("EnemyAttackMoment",attacked);
 		NotificationCenter.getI.addCallback("poisonIteration",this.poisonIteration);
 		// The system menu and the zone-attack UI hide this whole panel; while it is inactive the
-		// float-text coroutines are not started.
+		// float-text coroutines are not started, and the food text is hidden by an Invoke instead.
 		NotificationCenter.getI.addCallback("showSystemMenu",onAnyModalMenuOpened);
 		NotificationCenter.getI.addCallback("hideSystemMenu",onAnyModalMenuClosed);		
 		NotificationCenter.getI.addCallback("showZonesAttackUI",onAnyModalMenuOpened);
@@ -134,6 +134,7 @@ public class UI_PC_CharacterInfo:MonoBehaviour{
 		foodActionText.transform.position=foodText.transform.position;
 		foodActionText.gameObject.SetActive(true);
 		if(gameObject.activeInHierarchy)StartCoroutine("moveFoodActionText");
+		else Invoke("removeFoodActionText",1);
 	}
 	IEnumerator moveFoodActionText(){
 		// Food text drifts down 15 units at 20 units per second, about 0.75 s, then hides 1 s
@@ -245,6 +246,8 @@ public class UI_PC_CharacterInfo:MonoBehaviour{
 		NotificationCenter.getI.postNotification("showInventory",this);
 	}
 	void onAnyModalMenuOpened(object sender_in){
+		// Hiding stops the drift coroutine, which would have hidden the food text at its end.
+		removeFoodActionText();
 		gameObject.SetActive(false);
 	}
 	void onAnyModalMenuClosed(object sender_in){
