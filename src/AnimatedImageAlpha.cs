@@ -46,7 +46,7 @@ public class AnimatedImageAlpha : MonoBehaviour {
 	private void newRandomDirection(){
 		if(lastAlpha == 0){
 			if(isRandom)
-				targetAlpha = rnd.Next(0, toAlphaPercent + 2) * 0.01f;
+				targetAlpha = rnd.Next(0, toAlphaPercent + 1) * 0.01f;
 			else
 				targetAlpha = 1;
 		}else{
