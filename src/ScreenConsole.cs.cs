@@ -12,6 +12,11 @@ public class ScreenConsole : MonoBehaviour
 		Application.RegisterLogCallback(logCallback);		
 	}
 	
+	void OnDestroy()
+	{
+		Application.RegisterLogCallback(null);
+	}
+	
 	void logCallback(string logString, string stackTrace, LogType type )
 	{
 		if(type != LogType.Warning && logText != null)
