@@ -170,7 +170,10 @@ public class CutscenesShowcase : MonoBehaviour {
 	private void onCutsceneEnded(Spine.AnimationState state, int trackIndex)
 	{
         // Showcase and ending return to the main menu (end_3 quits instead) after flushing the
-        // database; the start cutscene generates floors and loads the game.
+        // database; the start cutscene generates floors and loads the game. Once it has ended
+        // (even within its first second) a key no longer skips, so none of this runs twice.
+        CancelInvoke("letSkip");
+        this.isCanSkip = false;
         if (this.isShowcase || this.isEnd)
 		{
             if (this.isEnd)

@@ -65,6 +65,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void aKeyPressedAfterTheStartCutsceneEndedLeavesTheGenerationRunning()
+		{
+			EventSounds sounds = showScene("start_1", false, false).GetComponent<EventSounds>();
+			var shownTexts = new List<string>();
+			for (int frame = 0; frame < 600 && requestedScene == null; frame++)
+			{
+				Engine.ReleaseKey(KeyCode.Space);
+				if (shownTexts.Count == 3)
+					Engine.PressKey(KeyCode.Space);
+				Engine.Step(1f / 30);
+				GameObject overlay = GameObject.Find("preload_overlay");
+				string text = overlay == null ? null : overlay.transform.Find("loading/texts/loading_txt").GetComponent<tk2dTextMesh>().text;
+				if (overlay != null && overlay.transform.Find("loading/texts").gameObject.activeSelf && (shownTexts.Count == 0 || shownTexts[shownTexts.Count - 1] != text))
+					shownTexts.Add(text);
+			}
+			Assert.Equal("House", requestedScene);
+			Assert.Single(shownTexts, "Random generation: 1%");
+			Assert.DoesNotContain("stop", sounds.receivedEvents);
+		}
+
+		[Fact]
 		public void showcaseAndEndingsReturnToTheMenuOrQuitAfterFlushingAnEnding()
 		{
 			CutscenesShowcase showcase = showScene("end_2", true, false);
