@@ -16,18 +16,20 @@ public class CustomXMLStorage
     }
 
     /// <summary>
-    /// Two root children with the same name make Dictionary.Add throw.
+    /// Two root children with the same name make Dictionary.Add throw. Only element children are
+    /// tables; comments and text under the root are skipped.
     /// </summary>
     private void parseXMLDocument(XmlDocument sourceXML) {
         storage = new Dictionary<string, CustomXMLNode>();
         for (int i = 0; i < sourceXML.SelectSingleNode("//root").ChildNodes.Count; i++) {
-            storage.Add(sourceXML.SelectSingleNode("//root").ChildNodes[i].Name, parseNode(sourceXML.SelectSingleNode("//root").ChildNodes[i]));
+            if (sourceXML.SelectSingleNode("//root").ChildNodes[i].NodeType == XmlNodeType.Element)
+                storage.Add(sourceXML.SelectSingleNode("//root").ChildNodes[i].Name, parseNode(sourceXML.SelectSingleNode("//root").ChildNodes[i]));
         }
     }
 
     /// <summary>
-    /// Recurses into all child nodes, including text nodes, which take names like "#text" and are
-    /// written back as elements.
+    /// Recurses into child elements only: text and comment nodes have no attributes and no place
+    /// in the tree, so they are skipped and not written back.
     /// </summary>
     private CustomXMLNode parseNode(XmlNode node) {
         CustomXMLNode newNode = new CustomXMLNode();
@@ -40,7 +42,8 @@ public class CustomXMLStorage
         ArrayList childNodes = new ArrayList();
         for (int i = 0; i < node.ChildNodes.Count; i++)
         {
-            childNodes.Add(parseNode(node.ChildNodes[i]));
+            if (node.ChildNodes[i].NodeType == XmlNodeType.Element)
+                childNodes.Add(parseNode(node.ChildNodes[i]));
         }
         newNode.childNodes = childNodes;
         return newNode;

@@ -209,9 +209,8 @@ public class DbManager {
 					ArrayList keys = new ArrayList(_equalCriteriaParams.Keys);
 					int trueCriteriasCount = 0;
 					foreach(string key in keys) {
-						// A criterion on an attribute the record lacks counts as unmatched; a
-						// missing key in the attribute dictionary would throw.
-						string value = currentNode.attributes[key];
+						// A criterion on an attribute the record lacks counts as unmatched.
+						string value = currentNode.attributes.ContainsKey(key) ? currentNode.attributes[key] : null;
 						// Criteria are compared as strings, so a non-string value passed to
 						// addEqualCriteria makes this cast throw.
 						if(value != null && value == (string) _equalCriteriaParams[key]) {

@@ -62,6 +62,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void aSaveWithACommentOrAShortRecordLoadsFiltersAndWritesBack()
+		{
+			Engine.Reset();
+			DbManager.instance.deleteAllUserData();
+			string db = File.ReadAllText(saveFolder + "/Db.xml");
+			File.WriteAllText(saveFolder + "/Db.xml", db.Replace("<perks>", "<!-- unlocked by rooms searched --><perks><!-- first --><record name=\"PASSIVE_PERK_3\"/>"));
+			DbManager edited = new DbManager();
+			edited.addEqualCriteria("need_rooms", "10");
+			Assert.Equal("PASSIVE_PERK_2", (edited.fetch("perks")[0] as DbObject).getDataValue("name"));
+			edited.flush();
+			Assert.Equal(9, new DbManager().fetch("perks").Count);
+			DbManager.instance.deleteAllUserData();
+		}
+
+		[Fact]
 		public void difficultyIsStoredAndANewGameResetsOnlyTheRunsTables()
 		{
 			Engine.Reset();
