@@ -194,9 +194,10 @@ public class DbManager {
 				CustomXMLNode currentNode = resultNodes[i] as CustomXMLNode;
 				
 				// Distinct runs before the equality filter, so a value is claimed by the first
-				// record holding it even when that record is then filtered out.
+				// record holding it; a record the filter then rejects gives it back below. A record
+				// lacking the field holds the empty value that fetch shows for it.
 				if(_distinctField != string.Empty) {
-					string fieldValue = currentNode.attributes[_distinctField];
+					string fieldValue = currentNode.attributes.ContainsKey(_distinctField) ? currentNode.attributes[_distinctField] : string.Empty;
 					if(!uniqMap.Contains(fieldValue)) {
 						uniqMap.Add(fieldValue);
 					}
@@ -222,6 +223,10 @@ public class DbManager {
 						// The index is the record's position in the whole table, not in the
 						// result, so delete and save can address it later.
 						resultList.Add(createDbObjectFromNode(fromTable, currentNode, i));
+					}
+					else if(_distinctField != string.Empty) {
+						// This record claimed the last distinct value above.
+						uniqMap.RemoveAt(uniqMap.Count - 1);
 					}
 				}
 				else {
@@ -381,11 +386,11 @@ public class DbManager {
 	/// Table name.
 	/// </param>
 	public void clearTable(string tableName) {
-		// Deleting in ascending index order means each removal shifts later records, so after the
-		// first delete the stored indices skip records.
+		// Deleting from the last record up, so no removal shifts a record still to delete and the
+		// stored indices stay valid.
 		ArrayList table = fetch(tableName);
 		int length = table.Count;
-		for(int i = 0; i < length; i++) {
+		for(int i = length - 1; i >= 0; i--) {
 			DbObject currObj = table[i] as DbObject;
 			delete(currObj);
 		}

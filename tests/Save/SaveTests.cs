@@ -77,6 +77,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void aDistinctFetchKeepsTheMatchingRecordAndClearTableEmptiesTheTable()
+		{
+			Engine.Reset();
+			DbManager.instance.deleteAllUserData();
+			foreach (string floor in new[] { "5", "6", "6" })
+			{
+				DbObject row = new DbObject("room_objects");
+				row.setDataValue("floor_index", floor);
+				row.setDataValue("name", "box");
+				DbManager.instance.insert(row, true);
+			}
+			DbManager.instance.setDistinctField("name");
+			DbManager.instance.addEqualCriteria("floor_index", "6");
+			ArrayList boxes = DbManager.instance.fetch("room_objects");
+			Assert.Equal("6", Assert.Single(boxes) is DbObject box ? box.getDataValue("floor_index") : null);
+
+			DbManager.instance.clearTable("perks");
+			Assert.Empty(DbManager.instance.fetch("perks"));
+			DbManager.instance.deleteAllUserData();
+		}
+
+		[Fact]
 		public void difficultyIsStoredAndANewGameResetsOnlyTheRunsTables()
 		{
 			Engine.Reset();
