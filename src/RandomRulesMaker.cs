@@ -159,7 +159,7 @@ public class RandomRulesMaker : MonoBehaviour
 			savePoint(point);
 			thisPointData = getPointData(point);
 		}
-			for (int childClearCount=0; childClearCount<point.transform.GetChild(0).childCount; childClearCount++)
+			for (int childClearCount=point.transform.GetChild(0).childCount-1; childClearCount>=0; childClearCount--)
 			{
 				DestroyImmediate(point.transform.GetChild(0).GetChild(childClearCount).gameObject);
 			}
@@ -190,7 +190,7 @@ public class RandomRulesMaker : MonoBehaviour
 					XmlNode currentPointVarData = currentPointData.FirstChild;
 					tk2dSprite newPointSprite = newPoint.transform.GetChild(0).GetComponent<tk2dSprite>();
 					newPointSprite.SetSprite(currentPointVarData.Attributes["name"].Value);
-					newPointSprite.transform.localPosition = new Vector3(Single.Parse(currentPointVarData.Attributes["x"].Value), Single.Parse(currentPointVarData.Attributes["y"].Value), newPointSprite.transform.localPosition.y);
+					newPointSprite.transform.localPosition = new Vector3(Single.Parse(currentPointVarData.Attributes["x"].Value), Single.Parse(currentPointVarData.Attributes["y"].Value), newPointSprite.transform.localPosition.z);
 					newPoint.GetComponent<RandomRulesMaker_Point>().useIndependentList = Convert.ToBoolean(currentPointVarData.Attributes["use_indpndnt"].Value);
 					checkPoint(newPoint.GetComponent<RandomRulesMaker_Point>(), wtfCount);
 				}

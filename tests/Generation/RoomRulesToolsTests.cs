@@ -42,6 +42,7 @@ namespace Game.Tests
 				Assert.NotNull(side.Find("var/on_top"));
 				Assert.False(mainVar.Find("on_desk").GetComponent<RandomRulesMaker_Point>().canBeEmpty);
 				Assert.Equal(3, mainVar.childCount);
+				Assert.Equal(new[] { "on_desk", "side", "enemy" }, Enumerable.Range(0, mainVar.childCount).Select(i => mainVar.GetChild(i).name));
 
 				side.localPosition = new Vector3(140, 5, 0);
 				side.GetComponent<RandomRulesMaker_Point>().canBeEmpty = false;
