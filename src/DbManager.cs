@@ -443,10 +443,11 @@ public class DbManager {
 	string getSavesFolderPath () {
 		string path = string.Empty;
 		switch(Application.platform) {
+			default:
 			case RuntimePlatform.WindowsPlayer:
 			case RuntimePlatform.WindowsEditor:
 			case RuntimePlatform.LinuxPlayer:
-				// On platforms not listed here the path stays empty and saves go to "/Db.xml".
+				// Platforms not listed here use this folder too; an empty path would make loadDB throw.
 				path = System.Environment.GetFolderPath (System.Environment.SpecialFolder.LocalApplicationData) + "/Zallelia Entertainment GmbH/Skyhill/Savegames";
 				break;
 			case RuntimePlatform.OSXEditor:

@@ -50,7 +50,8 @@ public class GameStart : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if (Input.anyKeyDown) {
+		// Once the main menu is asked for, a key starts no other load.
+		if (state < 2 && Input.anyKeyDown) {
 			CancelInvoke ("nextState");
 			nextState ();
 		}
