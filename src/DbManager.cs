@@ -264,12 +264,11 @@ public class DbManager {
 	/// </param>
 	public void insert(DbObject obj, bool toEnd = false) {
 		CustomXMLNode table = _customStorage.storage[obj.tableName] as CustomXMLNode;
-		// Index assigned is old count, i.e. the last slot; with three records the new one gets
-		// index 3.
+		// Appended, the record's index is the old count, i.e. the last slot; with three records
+		// the new one gets index 3.
 		int childCount = table.childNodes.Count - 1;
 		
-		// Without toEnd a non-empty table goes through insertChild, and the index below still
-		// assumes the record is last.
+		// Without toEnd a non-empty table goes through insertChild, which puts the record first.
 		if(table.childNodes.Count == 0 || toEnd) {
 			table.appendChild(createNodeFromDbObject(obj));
 		}
@@ -279,7 +278,7 @@ public class DbManager {
 		
 		// Only takes effect on a manually created object (index -1); the DbObject setter rejects
 		// overwriting a valid index.
-		obj.index = childCount + 1;
+		obj.index = toEnd ? childCount + 1 : 0;
 	}
 	
 	/// <summary>

@@ -88,6 +88,15 @@ namespace Game.Tests
 				row.setDataValue("name", "box");
 				DbManager.instance.insert(row, true);
 			}
+			DbObject tv = new DbObject("room_objects");
+			tv.setDataValue("name", "tv");
+			DbManager.instance.insert(tv);
+			tv.setDataValue("state", "used");
+			DbManager.instance.save(tv);
+			ArrayList rows = DbManager.instance.fetch("room_objects");
+			Assert.Equal("used", (rows[0] as DbObject).getDataValue("state"));
+			Assert.Equal("box", (rows[3] as DbObject).getDataValue("name"));
+
 			DbManager.instance.setDistinctField("name");
 			DbManager.instance.addEqualCriteria("floor_index", "6");
 			ArrayList boxes = DbManager.instance.fetch("room_objects");
