@@ -194,9 +194,10 @@ public class DbManager {
 				CustomXMLNode currentNode = resultNodes[i] as CustomXMLNode;
 				
 				// Distinct runs before the equality filter, so a value is claimed by the first
-				// record holding it even when that record is then filtered out.
+				// record holding it; a record the filter then rejects gives it back below. A record
+				// lacking the field holds the empty value that fetch shows for it.
 				if(_distinctField != string.Empty) {
-					string fieldValue = currentNode.attributes[_distinctField];
+					string fieldValue = currentNode.attributes.ContainsKey(_distinctField) ? currentNode.attributes[_distinctField] : string.Empty;
 					if(!uniqMap.Contains(fieldValue)) {
 						uniqMap.Add(fieldValue);
 					}
@@ -209,9 +210,8 @@ public class DbManager {
 					ArrayList keys = new ArrayList(_equalCriteriaParams.Keys);
 					int trueCriteriasCount = 0;
 					foreach(string key in keys) {
-						// A criterion on an attribute the record lacks counts as unmatched; a
-						// missing key in the attribute dictionary would throw.
-						string value = currentNode.attributes[key];
+						// A criterion on an attribute the record lacks counts as unmatched.
+						string value = currentNode.attributes.ContainsKey(key) ? currentNode.attributes[key] : null;
 						// Criteria are compared as strings, so a non-string value passed to
 						// addEqualCriteria makes this cast throw.
 						if(value != null && value == (string) _equalCriteriaParams[key]) {
@@ -223,6 +223,10 @@ public class DbManager {
 						// The index is the record's position in the whole table, not in the
 						// result, so delete and save can address it later.
 						resultList.Add(createDbObjectFromNode(fromTable, currentNode, i));
+					}
+					else if(_distinctField != string.Empty) {
+						// This record claimed the last distinct value above.
+						uniqMap.RemoveAt(uniqMap.Count - 1);
 					}
 				}
 				else {
@@ -260,12 +264,11 @@ public class DbManager {
 	/// </param>
 	public void insert(DbObject obj, bool toEnd = false) {
 		CustomXMLNode table = _customStorage.storage[obj.tableName] as CustomXMLNode;
-		// Index assigned is old count, i.e. the last slot; with three records the new one gets
-		// index 3.
+		// Appended, the record's index is the old count, i.e. the last slot; with three records
+		// the new one gets index 3.
 		int childCount = table.childNodes.Count - 1;
 		
-		// Without toEnd a non-empty table goes through insertChild, and the index below still
-		// assumes the record is last.
+		// Without toEnd a non-empty table goes through insertChild, which puts the record first.
 		if(table.childNodes.Count == 0 || toEnd) {
 			table.appendChild(createNodeFromDbObject(obj));
 		}
@@ -275,7 +278,7 @@ public class DbManager {
 		
 		// Only takes effect on a manually created object (index -1); the DbObject setter rejects
 		// overwriting a valid index.
-		obj.index = childCount + 1;
+		obj.index = toEnd ? childCount + 1 : 0;
 	}
 	
 	/// <summary>
@@ -382,11 +385,11 @@ public class DbManager {
 	/// Table name.
 	/// </param>
 	public void clearTable(string tableName) {
-		// Deleting in ascending index order means each removal shifts later records, so after the
-		// first delete the stored indices skip records.
+		// Deleting from the last record up, so no removal shifts a record still to delete and the
+		// stored indices stay valid.
 		ArrayList table = fetch(tableName);
 		int length = table.Count;
-		for(int i = 0; i < length; i++) {
+		for(int i = length - 1; i >= 0; i--) {
 			DbObject currObj = table[i] as DbObject;
 			delete(currObj);
 		}
@@ -439,10 +442,11 @@ public class DbManager {
 	string getSavesFolderPath () {
 		string path = string.Empty;
 		switch(Application.platform) {
+			default:
 			case RuntimePlatform.WindowsPlayer:
 			case RuntimePlatform.WindowsEditor:
 			case RuntimePlatform.LinuxPlayer:
-				// On platforms not listed here the path stays empty and saves go to "/Db.xml".
+				// Platforms not listed here use this folder too; an empty path would make loadDB throw.
 				path = System.Environment.GetFolderPath (System.Environment.SpecialFolder.LocalApplicationData) + "/Zallelia Entertainment GmbH/Skyhill/Savegames";
 				break;
 			case RuntimePlatform.OSXEditor:

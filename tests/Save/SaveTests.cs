@@ -62,6 +62,52 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void aSaveWithACommentOrAShortRecordLoadsFiltersAndWritesBack()
+		{
+			Engine.Reset();
+			DbManager.instance.deleteAllUserData();
+			string db = File.ReadAllText(saveFolder + "/Db.xml");
+			File.WriteAllText(saveFolder + "/Db.xml", db.Replace("<perks>", "<!-- unlocked by rooms searched --><perks><!-- first --><record name=\"PASSIVE_PERK_3\"/>"));
+			DbManager edited = new DbManager();
+			edited.addEqualCriteria("need_rooms", "10");
+			Assert.Equal("PASSIVE_PERK_2", (edited.fetch("perks")[0] as DbObject).getDataValue("name"));
+			edited.flush();
+			Assert.Equal(9, new DbManager().fetch("perks").Count);
+			DbManager.instance.deleteAllUserData();
+		}
+
+		[Fact]
+		public void aDistinctFetchKeepsTheMatchingRecordAndClearTableEmptiesTheTable()
+		{
+			Engine.Reset();
+			DbManager.instance.deleteAllUserData();
+			foreach (string floor in new[] { "5", "6", "6" })
+			{
+				DbObject row = new DbObject("room_objects");
+				row.setDataValue("floor_index", floor);
+				row.setDataValue("name", "box");
+				DbManager.instance.insert(row, true);
+			}
+			DbObject tv = new DbObject("room_objects");
+			tv.setDataValue("name", "tv");
+			DbManager.instance.insert(tv);
+			tv.setDataValue("state", "used");
+			DbManager.instance.save(tv);
+			ArrayList rows = DbManager.instance.fetch("room_objects");
+			Assert.Equal("used", (rows[0] as DbObject).getDataValue("state"));
+			Assert.Equal("box", (rows[3] as DbObject).getDataValue("name"));
+
+			DbManager.instance.setDistinctField("name");
+			DbManager.instance.addEqualCriteria("floor_index", "6");
+			ArrayList boxes = DbManager.instance.fetch("room_objects");
+			Assert.Equal("6", Assert.Single(boxes) is DbObject box ? box.getDataValue("floor_index") : null);
+
+			DbManager.instance.clearTable("perks");
+			Assert.Empty(DbManager.instance.fetch("perks"));
+			DbManager.instance.deleteAllUserData();
+		}
+
+		[Fact]
 		public void difficultyIsStoredAndANewGameResetsOnlyTheRunsTables()
 		{
 			Engine.Reset();
