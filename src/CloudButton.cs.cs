@@ -259,9 +259,9 @@ public class CloudButton : MonoBehaviour
         {
             if (cloudMenu.syncSuccessWindow.activeInHierarchy)
             {
-                // Seconds left are 300 minus the time since "LBCloud_time". As written, 125 left
-                // gives minutes 125/60-5 = -3 and seconds 5.
-                int minutes = (300 - (LBCloudSync.GetDateTicksInSeconds() - PlayerPrefs.GetInt("LBCloud_time"))) / 60 - 5;
+                // Seconds left are 300 minus the time since "LBCloud_time": 125 left gives
+                // minutes 125/60 = 2 and seconds 5.
+                int minutes = (300 - (LBCloudSync.GetDateTicksInSeconds() - PlayerPrefs.GetInt("LBCloud_time"))) / 60;
                 int seconds = (300 - (LBCloudSync.GetDateTicksInSeconds() - PlayerPrefs.GetInt("LBCloud_time"))) % 60;
 
                 // Leaves the code window once both values reach zero.

@@ -67,7 +67,7 @@ public class LBCloudSync : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Uploads the saves and shows a new code valid five minutes ("LBCloud_time" holds its end).
+	/// Uploads the saves and shows a new code valid five minutes ("LBCloud_time" holds when it was given).
 	/// </summary>
 	public void startSync(string saves)
 	{
@@ -77,7 +77,7 @@ public class LBCloudSync : MonoBehaviour
 		{
 			PlayerPrefs.SetString("LBCloud_account", (string)answer["account"]);
 			PlayerPrefs.SetString("LBCloud_code", (string)answer["code"]);
-			PlayerPrefs.SetInt("LBCloud_time", GetDateTicksInSeconds() + (int)answer["valid"]);
+			PlayerPrefs.SetInt("LBCloud_time", GetDateTicksInSeconds());
 			PlayerPrefs.SetInt("LBCloud_was_synced", 1);
 			agree((int)answer["version"], saves);
 			raise(onSyncStartSuccess);

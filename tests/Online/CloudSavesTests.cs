@@ -100,6 +100,15 @@ namespace Game.Tests
 					string code = first.codeTxt.text;
 					Assert.Matches("^[A-Z0-9]{6}$", code);
 					Assert.Matches("^(5:00|4:5[0-9])$", first.timerTxt.text);
+					// Four minutes later, one is left; the window goes back to the sync window at zero.
+					PlayerPrefs.SetInt("LBCloud_time", LBCloudSync.GetDateTicksInSeconds() - 240);
+					Engine.Step(Engine.FrameTime);
+					Assert.Matches("^(1:00|0:5[0-9])$", first.timerTxt.text);
+					PlayerPrefs.SetInt("LBCloud_time", LBCloudSync.GetDateTicksInSeconds() - 299);
+					Assert.True(Frames.Until(() => !first.syncSuccessWindow.activeSelf, 3));
+					Assert.True(first.syncWindow.activeSelf);
+					first.startSyncBtn.SimulateClick();
+					Assert.True(Frames.Until(() => first.syncSuccessWindow.activeSelf));
 
 					first.backButton.SimulateClick();
 					Assert.False(first.enterCodeBtn.gameObject.activeSelf);
