@@ -161,7 +161,7 @@ public class CloudButton : MonoBehaviour
         // When the menu opened on its own, the error closes it right away.
         if (!isOpenedByUser)
         {
-            cloudMenu.backButton.SimulateClick();
+            cloudMenu.onBackButtonPressed();
         }
     }
 

@@ -12,12 +12,15 @@ namespace Game.Tests
 		/// A device is a data folder of its own (saves and prefs, laid out as the test's one) with the
 		/// cloud menu open.
 		/// </summary>
-		static GloudSyncAgent device(WebServer web, string home)
+		static GloudSyncAgent device(WebServer web, string home, string folder = null)
 		{
-			string folder = Path.Combine(Path.GetTempPath(), "game-device-" + Guid.NewGuid().ToString("N"));
-			foreach (string dir in Directory.GetDirectories(home, "*", SearchOption.AllDirectories))
-				Directory.CreateDirectory(folder + dir.Substring(home.Length));
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
+			if (folder == null)
+			{
+				folder = Path.Combine(Path.GetTempPath(), "game-device-" + Guid.NewGuid().ToString("N"));
+				foreach (string dir in Directory.GetDirectories(home, "*", SearchOption.AllDirectories))
+					Directory.CreateDirectory(folder + dir.Substring(home.Length));
+				Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
+			}
 			Engine.Reset();
 			DbManager.instance.deleteAllUserData();
 			LBCloudSync.ServerUrl = web.Url;
@@ -133,6 +136,16 @@ namespace Game.Tests
 					Assert.Equal("main_menu", scene);
 					Assert.Equal("2", ((DbObject)DbManager.instance.fetch("settings")[0]).getDataValue("difficulty"));
 					Assert.Equal(1, PlayerPrefs.GetInt("LBCloud_was_synced"));
+				}
+				// The next start finds a service that lost the account: the menu the game opened closes on the error.
+				using (WebServer web = new WebServer())
+				{
+					bool closed = false;
+					GloudSyncAgent second = device(web, home, Environment.GetEnvironmentVariable("XDG_DATA_HOME"));
+					second.onClose_evnt += agent => closed = true;
+					Assert.True(Frames.Until(() => second.errorTxt.text == "NOT SYNCED"));
+					Assert.True(closed);
+					Assert.True(second.errorWindow.activeSelf);
 				}
 			}
 			finally
