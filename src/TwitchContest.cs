@@ -135,7 +135,7 @@ public class TwitchContest : MonoBehaviour
 	{
 		// Every child of the root element counts as one challenge, in document order, and each
 		// must carry integer "views" and "keys" attributes.
-		XmlNodeList challanges = xmlDoc.ChildNodes[0].ChildNodes;
+		XmlNodeList challanges = xmlDoc.DocumentElement.ChildNodes;
 		int i = 0;
 		int total = challanges.Count;
 		challangesList = new int[total];

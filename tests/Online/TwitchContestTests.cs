@@ -1,3 +1,4 @@
+using System.IO;
 using Selvolio.TwitchTools;
 using Servers;
 using UnityEngine;
@@ -33,7 +34,11 @@ namespace Game.Tests
 		[Fact]
 		public void showsViewersAgainstTheThresholdAndRevealsKeysWhenReached()
 		{
-			using (WebServer web = new WebServer())
+			// The server's config begins with an XML declaration.
+			string root = Directory.CreateTempSubdirectory("game-www-").FullName;
+			File.Copy(Path.Combine(WebServer.Shipped, "twitch_contest_enabled.xml"), Path.Combine(root, "twitch_contest_enabled.xml"));
+			File.WriteAllText(Path.Combine(root, "twitch_contest_vars.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n" + File.ReadAllText(Path.Combine(WebServer.Shipped, "twitch_contest_vars.xml")));
+			using (WebServer web = new WebServer(root))
 			{
 				TwitchContest c = contest(web, "no_contest.xml");
 				string game = TwitchApi.Instance.GameName;
