@@ -49,6 +49,7 @@ public class UI_LivestreamMenu : MonoBehaviour {
     /// </summary>
     private void onConnectButton() {
         TwitchIrc.Instance.Disconnect();
+        LivestreamGlobal.getI.isConnected = false;
         TwitchIrc.Instance.Channel = channelInput.Text.ToLower();
         TwitchIrc.Instance.Connect();
         waitingOverlay.gameObject.SetActive(true);

@@ -57,6 +57,13 @@ namespace Game.Tests
 					Assert.False(m.waitingOverlay.activeSelf);
 					Engine.Run(16f);
 					Assert.Equal("CONNECTED TO MyChannel", m.statusTxt.text);
+
+					// Connecting again drops the old connection; the new one, to a channel without a name, fails.
+					m.channelInput.Text = "";
+					m.connectButton.SimulateClick();
+					Engine.Run(16f);
+					Assert.Equal("FAILED", m.statusTxt.text);
+					Assert.False(LivestreamGlobal.getI.isConnected);
 				}
 			}
 			finally
