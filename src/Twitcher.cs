@@ -4,6 +4,7 @@ using System;
 using Irc;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// Reads the livestream chat. During fights, viewers who type the current digit code raise the
@@ -277,6 +278,9 @@ public class Twitcher : MonoBehaviour {
 		{
 			TwitchIrc.Instance.OnChannelMessage -= OnChannelMessage;
 		}
+		NotificationCenter.getI.removeCallback("enemyInRoom",nearEnemy);
+		NotificationCenter.getI.removeCallback("noEnemyInRoom",endFight);
+		NotificationCenter.getI.removeCallback("showBagButton", checkIfFightingEnded);
 	}
 	
 	
@@ -577,9 +581,12 @@ public class Twitcher : MonoBehaviour {
 	{
 		CancelInvoke("timerIteration");
 		// A timeout undoes the increment made in generateNextZone, so zones shrink only when a
-		// prize was won.
+		// prize was won. In a fight the next zone waits for its end (turnOnNoFightMode).
 		numOfCurrentIteration--;
-		generateNextZone();
+		if (isInFight)
+			currentPrize = string.Empty;
+		else
+			generateNextZone();
 	}
 	
 	IEnumerator animateZoneAlpha()
@@ -612,8 +619,16 @@ public class Twitcher : MonoBehaviour {
 		{
 			XmlDocument xmlDoc = new XmlDocument();
 			xmlDoc.XmlResolver = null;
-			xmlDoc.LoadXml(www.text);
-			parseXML(xmlDoc);
+			try
+			{
+				xmlDoc.LoadXml(www.text);
+				parseXML(xmlDoc);
+			}
+			catch (Exception e)
+			{
+				// A config that cannot be read is skipped; the reload below still comes.
+				Debug.Log(e);
+			}
 		}
 		else
 		{
@@ -627,17 +642,17 @@ public class Twitcher : MonoBehaviour {
 	{
 		Debug.Log("stream_configs_updated");
 		//--zone
-		baseZoneWidth = float.Parse(xmlDoc.FirstChild.SelectSingleNode("//zone").Attributes["base_width"].Value);
-		minZoneWidth = float.Parse(xmlDoc.FirstChild.SelectSingleNode("//zone").Attributes["min_zone_width"].Value);
+		baseZoneWidth = float.Parse(xmlDoc.DocumentElement.SelectSingleNode("//zone").Attributes["base_width"].Value, CultureInfo.InvariantCulture);
+		minZoneWidth = float.Parse(xmlDoc.DocumentElement.SelectSingleNode("//zone").Attributes["min_zone_width"].Value, CultureInfo.InvariantCulture);
 		//--mods
-		LivestreamGlobal.getI.enemiesHealthModification = float.Parse(xmlDoc.FirstChild.SelectSingleNode("//mods").Attributes["enemy_health"].Value);
-		LivestreamGlobal.getI.heroDamageExtraModification = float.Parse(xmlDoc.FirstChild.SelectSingleNode("//mods").Attributes["hero_extra_damage"].Value);
+		LivestreamGlobal.getI.enemiesHealthModification = float.Parse(xmlDoc.DocumentElement.SelectSingleNode("//mods").Attributes["enemy_health"].Value, CultureInfo.InvariantCulture);
+		LivestreamGlobal.getI.heroDamageExtraModification = float.Parse(xmlDoc.DocumentElement.SelectSingleNode("//mods").Attributes["hero_extra_damage"].Value, CultureInfo.InvariantCulture);
 		//--timers
-		globalTimerValue = float.Parse(xmlDoc.FirstChild.SelectSingleNode("//timers").Attributes["global_timer_value"].Value);
-		baseTimerValue = Convert.ToInt32(xmlDoc.FirstChild.SelectSingleNode("//timers").Attributes["base_timer_value"].Value);
-		minFightingCommandTime = Convert.ToInt32(xmlDoc.FirstChild.SelectSingleNode("//timers").Attributes["min_fighting_text_time"].Value);
-		maxFightingCommandTime = Convert.ToInt32(xmlDoc.FirstChild.SelectSingleNode("//timers").Attributes["max_fighting_text_time"].Value);
+		globalTimerValue = float.Parse(xmlDoc.DocumentElement.SelectSingleNode("//timers").Attributes["global_timer_value"].Value, CultureInfo.InvariantCulture);
+		baseTimerValue = Convert.ToInt32(xmlDoc.DocumentElement.SelectSingleNode("//timers").Attributes["base_timer_value"].Value);
+		minFightingCommandTime = Convert.ToInt32(xmlDoc.DocumentElement.SelectSingleNode("//timers").Attributes["min_fighting_text_time"].Value);
+		maxFightingCommandTime = Convert.ToInt32(xmlDoc.DocumentElement.SelectSingleNode("//timers").Attributes["max_fighting_text_time"].Value);
 		//--borders
-		viewersBorderForMarker = Convert.ToInt32(xmlDoc.FirstChild.SelectSingleNode("//borders").Attributes["max_viewers"].Value);
+		viewersBorderForMarker = Convert.ToInt32(xmlDoc.DocumentElement.SelectSingleNode("//borders").Attributes["max_viewers"].Value);
 	}
 }

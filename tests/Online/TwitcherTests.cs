@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using Servers;
 using UnityEngine;
@@ -16,6 +17,7 @@ namespace Game.Tests
 		public void viewersTypingTheFightCodeRaiseTheMultiplierAndMoveTheMarkerBetweenFights()
 		{
 			HeroStateTests.buildHero();
+			CultureInfo culture = CultureInfo.CurrentCulture;
 			string root = Path.Combine(Path.GetTempPath(), "game-www-" + System.Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(root);
 			try
@@ -23,8 +25,10 @@ namespace Game.Tests
 				using (ChatServer chat = new ChatServer("example_team_bot"))
 				using (WebServer web = new WebServer(root))
 				{
-					File.WriteAllText(Path.Combine(root, "livestream_vars.xml"),
-						File.ReadAllText(Path.Combine(WebServer.Shipped, "livestream_vars.xml")).Replace("enemy_health=\"1.8\"", "enemy_health=\"2.5\""));
+					// The config begins with an XML declaration and is read on a German system.
+					string config = File.ReadAllText(Path.Combine(WebServer.Shipped, "livestream_vars.xml"));
+					File.WriteAllText(Path.Combine(root, "livestream_vars.xml"), "<?xml version=\"1.0\"?>\n" + config.Replace("enemy_health=\"1.8\"", "enemy_health=\"2.5\""));
+					CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 					TwitchIrc.Port = chat.Port;
 					TwitchIrc irc = TwitchIrc.Instance;
 					bool joined = false;
@@ -58,6 +62,7 @@ namespace Game.Tests
 					twitcher.timerTxt = text("timer", noFight.transform);
 					go.SetActive(true);
 					Assert.True(Frames.Until(() => LivestreamGlobal.getI.enemiesHealthModification == 2.5f));
+					CultureInfo.CurrentCulture = culture;
 					Assert.False(twitcher.fightBlock.activeSelf);
 					Assert.True(noFight.activeSelf);
 
@@ -106,10 +111,32 @@ namespace Game.Tests
 							flying = child.GetComponent<LootItem>().itemName;
 					Assert.Equal(LanguageManager.Instance.GetTextValue("InventoryItemName: " + prize), flying);
 					Assert.DoesNotContain("InventoryItemName", flying);
+
+					// The zone that times out in a fight stays as it was until the fight ends.
+					NotificationCenter.getI.postNotification("enemyInRoom", area);
+					Vector3 zoneAt = twitcher.zone.transform.localPosition;
+					Engine.Run(151f);
+					Assert.Equal(zoneAt, twitcher.zone.transform.localPosition);
+					NotificationCenter.getI.postNotification("noEnemyInRoom", null);
+
+					// A config that lacks a value is skipped; the next reload still comes.
+					File.WriteAllText(Path.Combine(root, "livestream_vars.xml"), config.Replace("max_viewers=\"300\"", ""));
+					Engine.Run(300f);
+					Frames.Until(() => false, 1);
+					File.WriteAllText(Path.Combine(root, "livestream_vars.xml"), config.Replace("enemy_health=\"1.8\"", "enemy_health=\"3\""));
+					Engine.Run(300f);
+					Assert.True(Frames.Until(() => LivestreamGlobal.getI.enemiesHealthModification == 3f));
+
+					// Once the panel is gone, the room notifications no longer reach it.
+					Object.Destroy(go);
+					Engine.Step(Engine.FrameTime);
+					NotificationCenter.getI.postNotification("noEnemyInRoom", null);
+					NotificationCenter.getI.postNotification("enemyInRoom", area);
 				}
 			}
 			finally
 			{
+				CultureInfo.CurrentCulture = culture;
 				TwitchIrc.Instance.Disconnect();
 				LivestreamGlobal.getI.isConnected = false;
 				LivestreamGlobal.getI.enemiesHealthModification = 1.8f;
