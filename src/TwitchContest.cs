@@ -120,8 +120,16 @@ public class TwitchContest : MonoBehaviour
 			XmlDocument xmlDoc = new XmlDocument();
 			// A null resolver keeps LoadXml from fetching external DTDs or entities.
 			xmlDoc.XmlResolver = null;
-			xmlDoc.LoadXml(www.text);
-			parseXML (xmlDoc);
+			try
+			{
+				xmlDoc.LoadXml(www.text);
+				parseXML (xmlDoc);
+			}
+			catch (Exception e)
+			{
+				// A config that cannot be read is skipped; the reload below still comes.
+				Debug.Log(e);
+			}
 		}
 		else
 		{

@@ -68,6 +68,16 @@ namespace Game.Tests
 				Engine.Run(1f);
 				Assert.Equal("Next prize at 600 views", c.targetViewsTxt.text);
 				Assert.Equal("50% is DONE!", c.pecentOfDone.text);
+
+				// A config that lacks a value is skipped; the next reload still comes.
+				string vars = Path.Combine(root, "twitch_contest_vars.xml");
+				string config = File.ReadAllText(vars);
+				File.WriteAllText(vars, config.Replace(" keys=\"10\"", ""));
+				Engine.Run(100f);
+				Frames.Until(() => false, 1);
+				File.WriteAllText(vars, config.Replace("600", "700"));
+				Engine.Run(100f);
+				Assert.True(Frames.Until(() => c.targetViewsTxt.text == "Next prize at 700 views"));
 			}
 		}
 	}
