@@ -4,7 +4,6 @@ using System;
 using Irc;
 using System.Collections.Generic;
 using System.Xml;
-using System.Globalization;
 
 /// <summary>
 /// Reads the livestream chat. During fights, viewers who type the current digit code raise the
@@ -642,13 +641,13 @@ public class Twitcher : MonoBehaviour {
 	{
 		Debug.Log("stream_configs_updated");
 		//--zone
-		baseZoneWidth = float.Parse(xmlDoc.DocumentElement.SelectSingleNode("//zone").Attributes["base_width"].Value, CultureInfo.InvariantCulture);
-		minZoneWidth = float.Parse(xmlDoc.DocumentElement.SelectSingleNode("//zone").Attributes["min_zone_width"].Value, CultureInfo.InvariantCulture);
+		baseZoneWidth = float.Parse(xmlDoc.DocumentElement.SelectSingleNode("//zone").Attributes["base_width"].Value);
+		minZoneWidth = float.Parse(xmlDoc.DocumentElement.SelectSingleNode("//zone").Attributes["min_zone_width"].Value);
 		//--mods
-		LivestreamGlobal.getI.enemiesHealthModification = float.Parse(xmlDoc.DocumentElement.SelectSingleNode("//mods").Attributes["enemy_health"].Value, CultureInfo.InvariantCulture);
-		LivestreamGlobal.getI.heroDamageExtraModification = float.Parse(xmlDoc.DocumentElement.SelectSingleNode("//mods").Attributes["hero_extra_damage"].Value, CultureInfo.InvariantCulture);
+		LivestreamGlobal.getI.enemiesHealthModification = float.Parse(xmlDoc.DocumentElement.SelectSingleNode("//mods").Attributes["enemy_health"].Value);
+		LivestreamGlobal.getI.heroDamageExtraModification = float.Parse(xmlDoc.DocumentElement.SelectSingleNode("//mods").Attributes["hero_extra_damage"].Value);
 		//--timers
-		globalTimerValue = float.Parse(xmlDoc.DocumentElement.SelectSingleNode("//timers").Attributes["global_timer_value"].Value, CultureInfo.InvariantCulture);
+		globalTimerValue = float.Parse(xmlDoc.DocumentElement.SelectSingleNode("//timers").Attributes["global_timer_value"].Value);
 		baseTimerValue = Convert.ToInt32(xmlDoc.DocumentElement.SelectSingleNode("//timers").Attributes["base_timer_value"].Value);
 		minFightingCommandTime = Convert.ToInt32(xmlDoc.DocumentElement.SelectSingleNode("//timers").Attributes["min_fighting_text_time"].Value);
 		maxFightingCommandTime = Convert.ToInt32(xmlDoc.DocumentElement.SelectSingleNode("//timers").Attributes["max_fighting_text_time"].Value);

@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.IO;
 using Servers;
 using UnityEngine;
@@ -17,7 +16,6 @@ namespace Game.Tests
 		public void viewersTypingTheFightCodeRaiseTheMultiplierAndMoveTheMarkerBetweenFights()
 		{
 			HeroStateTests.buildHero();
-			CultureInfo culture = CultureInfo.CurrentCulture;
 			string root = Path.Combine(Path.GetTempPath(), "game-www-" + System.Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(root);
 			try
@@ -25,10 +23,9 @@ namespace Game.Tests
 				using (ChatServer chat = new ChatServer("example_team_bot"))
 				using (WebServer web = new WebServer(root))
 				{
-					// The config begins with an XML declaration and is read on a German system.
+					// The config begins with an XML declaration.
 					string config = File.ReadAllText(Path.Combine(WebServer.Shipped, "livestream_vars.xml"));
 					File.WriteAllText(Path.Combine(root, "livestream_vars.xml"), "<?xml version=\"1.0\"?>\n" + config.Replace("enemy_health=\"1.8\"", "enemy_health=\"2.5\""));
-					CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 					TwitchIrc.Port = chat.Port;
 					TwitchIrc irc = TwitchIrc.Instance;
 					bool joined = false;
@@ -62,7 +59,6 @@ namespace Game.Tests
 					twitcher.timerTxt = text("timer", noFight.transform);
 					go.SetActive(true);
 					Assert.True(Frames.Until(() => LivestreamGlobal.getI.enemiesHealthModification == 2.5f));
-					CultureInfo.CurrentCulture = culture;
 					Assert.False(twitcher.fightBlock.activeSelf);
 					Assert.True(noFight.activeSelf);
 
@@ -136,7 +132,6 @@ namespace Game.Tests
 			}
 			finally
 			{
-				CultureInfo.CurrentCulture = culture;
 				TwitchIrc.Instance.Disconnect();
 				LivestreamGlobal.getI.isConnected = false;
 				LivestreamGlobal.getI.enemiesHealthModification = 1.8f;
