@@ -120,8 +120,16 @@ public class TwitchContest : MonoBehaviour
 			XmlDocument xmlDoc = new XmlDocument();
 			// A null resolver keeps LoadXml from fetching external DTDs or entities.
 			xmlDoc.XmlResolver = null;
-			xmlDoc.LoadXml(www.text);
-			parseXML (xmlDoc);
+			try
+			{
+				xmlDoc.LoadXml(www.text);
+				parseXML (xmlDoc);
+			}
+			catch (Exception e)
+			{
+				// A config that cannot be read is skipped; the reload below still comes.
+				Debug.Log(e);
+			}
 		}
 		else
 		{
@@ -135,7 +143,7 @@ public class TwitchContest : MonoBehaviour
 	{
 		// Every child of the root element counts as one challenge, in document order, and each
 		// must carry integer "views" and "keys" attributes.
-		XmlNodeList challanges = xmlDoc.ChildNodes[0].ChildNodes;
+		XmlNodeList challanges = xmlDoc.DocumentElement.ChildNodes;
 		int i = 0;
 		int total = challanges.Count;
 		challangesList = new int[total];

@@ -12,12 +12,15 @@ namespace Game.Tests
 		/// A device is a data folder of its own (saves and prefs, laid out as the test's one) with the
 		/// cloud menu open.
 		/// </summary>
-		static GloudSyncAgent device(WebServer web, string home)
+		static GloudSyncAgent device(WebServer web, string home, string folder = null)
 		{
-			string folder = Path.Combine(Path.GetTempPath(), "game-device-" + Guid.NewGuid().ToString("N"));
-			foreach (string dir in Directory.GetDirectories(home, "*", SearchOption.AllDirectories))
-				Directory.CreateDirectory(folder + dir.Substring(home.Length));
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
+			if (folder == null)
+			{
+				folder = Path.Combine(Path.GetTempPath(), "game-device-" + Guid.NewGuid().ToString("N"));
+				foreach (string dir in Directory.GetDirectories(home, "*", SearchOption.AllDirectories))
+					Directory.CreateDirectory(folder + dir.Substring(home.Length));
+				Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
+			}
 			Engine.Reset();
 			DbManager.instance.deleteAllUserData();
 			LBCloudSync.ServerUrl = web.Url;
@@ -100,6 +103,15 @@ namespace Game.Tests
 					string code = first.codeTxt.text;
 					Assert.Matches("^[A-Z0-9]{6}$", code);
 					Assert.Matches("^(5:00|4:5[0-9])$", first.timerTxt.text);
+					// Four minutes later, one is left; the window goes back to the sync window at zero.
+					PlayerPrefs.SetInt("LBCloud_time", LBCloudSync.GetDateTicksInSeconds() - 240);
+					Engine.Step(Engine.FrameTime);
+					Assert.Matches("^(1:00|0:5[0-9])$", first.timerTxt.text);
+					PlayerPrefs.SetInt("LBCloud_time", LBCloudSync.GetDateTicksInSeconds() - 299);
+					Assert.True(Frames.Until(() => !first.syncSuccessWindow.activeSelf, 3));
+					Assert.True(first.syncWindow.activeSelf);
+					first.startSyncBtn.SimulateClick();
+					Assert.True(Frames.Until(() => first.syncSuccessWindow.activeSelf));
 
 					first.backButton.SimulateClick();
 					Assert.False(first.enterCodeBtn.gameObject.activeSelf);
@@ -124,6 +136,16 @@ namespace Game.Tests
 					Assert.Equal("main_menu", scene);
 					Assert.Equal("2", ((DbObject)DbManager.instance.fetch("settings")[0]).getDataValue("difficulty"));
 					Assert.Equal(1, PlayerPrefs.GetInt("LBCloud_was_synced"));
+				}
+				// The next start finds a service that lost the account: the menu the game opened closes on the error.
+				using (WebServer web = new WebServer())
+				{
+					bool closed = false;
+					GloudSyncAgent second = device(web, home, Environment.GetEnvironmentVariable("XDG_DATA_HOME"));
+					second.onClose_evnt += agent => closed = true;
+					Assert.True(Frames.Until(() => second.errorTxt.text == "NOT SYNCED"));
+					Assert.True(closed);
+					Assert.True(second.errorWindow.activeSelf);
 				}
 			}
 			finally

@@ -1,3 +1,4 @@
+using System.IO;
 using Selvolio.TwitchTools;
 using Servers;
 using UnityEngine;
@@ -33,7 +34,11 @@ namespace Game.Tests
 		[Fact]
 		public void showsViewersAgainstTheThresholdAndRevealsKeysWhenReached()
 		{
-			using (WebServer web = new WebServer())
+			// The server's config begins with an XML declaration.
+			string root = Directory.CreateTempSubdirectory("game-www-").FullName;
+			File.Copy(Path.Combine(WebServer.Shipped, "twitch_contest_enabled.xml"), Path.Combine(root, "twitch_contest_enabled.xml"));
+			File.WriteAllText(Path.Combine(root, "twitch_contest_vars.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n" + File.ReadAllText(Path.Combine(WebServer.Shipped, "twitch_contest_vars.xml")));
+			using (WebServer web = new WebServer(root))
 			{
 				TwitchContest c = contest(web, "no_contest.xml");
 				string game = TwitchApi.Instance.GameName;
@@ -63,6 +68,16 @@ namespace Game.Tests
 				Engine.Run(1f);
 				Assert.Equal("Next prize at 600 views", c.targetViewsTxt.text);
 				Assert.Equal("50% is DONE!", c.pecentOfDone.text);
+
+				// A config that lacks a value is skipped; the next reload still comes.
+				string vars = Path.Combine(root, "twitch_contest_vars.xml");
+				string config = File.ReadAllText(vars);
+				File.WriteAllText(vars, config.Replace(" keys=\"10\"", ""));
+				Engine.Run(100f);
+				Frames.Until(() => false, 1);
+				File.WriteAllText(vars, config.Replace("600", "700"));
+				Engine.Run(100f);
+				Assert.True(Frames.Until(() => c.targetViewsTxt.text == "Next prize at 700 views"));
 			}
 		}
 	}
