@@ -159,10 +159,10 @@ public class CharacterNew : MonoBehaviour
             return;
         }
 
-        // Stops an interrupted attack's end from restarting the fill. afterAttacked restarts it
-        // instead.
+        // Stops an interrupted attack's end from restarting the fill, and its pending hit from
+        // landing. afterAttacked restarts the fill instead.
         graphix.getSkeletonAnimation().state.End -= onAttackCompleted;
-
+        graphix.getSkeletonAnimation().state.Event -= attackMoment;
 
         isInAction = false;
         // Stops any running fill so two loops never add to the bar at once.

@@ -102,9 +102,10 @@ public class EnemyNew : MonoBehaviour
 
     public void attacked()
     {
-        // Stops an interrupted attack's end from restarting the fill. afterAttacked restarts it
-        // after the hurt animation.
+        // Stops an interrupted attack's end from restarting the fill, and its pending hit from
+        // landing. afterAttacked restarts the fill after the hurt animation.
         graphix.getSkeletonAnimation().state.End -= onAttackCompleted;
+        graphix.getSkeletonAnimation().state.Event -= attackMoment;
         isInAction = false;
         StopCoroutine("gameCycle");
         clearCurrentTime();

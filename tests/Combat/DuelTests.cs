@@ -14,8 +14,10 @@ namespace Game.Tests
 			return anim;
 		}
 
-		[Fact]
-		public void barsFillByThemselvesAndOnlyAFullBarLetsTheHeroStrikeOrDodge()
+		/// <summary>
+		/// The duel scene: the hero's side runs, the opponent's side is still off.
+		/// </summary>
+		static CharacterNew duel(out EnemyNew enemy)
 		{
 			TestSetup.newScene();
 			BaseSkeletonAnimation heroAnim = graphix("hero", "cold_idle,cold_hit,cold_hurt");
@@ -25,7 +27,7 @@ namespace Game.Tests
 			heroSide.SetActive(false);
 			enemySide.SetActive(false);
 			CharacterNew hero = heroSide.AddComponent<CharacterNew>();
-			EnemyNew enemy = enemySide.AddComponent<EnemyNew>();
+			enemy = enemySide.AddComponent<EnemyNew>();
 			hero.graphix = heroAnim;
 			enemy.graphix = enemyAnim;
 			hero.speedBar = new GameObject("hero_bar").AddComponent<tk2dUIProgressBar>();
@@ -35,6 +37,23 @@ namespace Game.Tests
 			heroAnim.gameObject.SetActive(true);
 			enemyAnim.gameObject.SetActive(true);
 			heroSide.SetActive(true);
+			return hero;
+		}
+
+		static void press(KeyCode key)
+		{
+			Engine.PressKey(key);
+			Engine.Step(1f / 30);
+			Engine.ReleaseKey(key);
+		}
+
+		[Fact]
+		public void barsFillByThemselvesAndOnlyAFullBarLetsTheHeroStrikeOrDodge()
+		{
+			EnemyNew enemy;
+			CharacterNew hero = duel(out enemy);
+			BaseSkeletonAnimation heroAnim = hero.graphix, enemyAnim = enemy.graphix;
+			GameObject enemySide = enemy.gameObject;
 			enemySide.SetActive(true);
 
 			Engine.Step(1f / 30);
@@ -43,9 +62,7 @@ namespace Game.Tests
 			Assert.True(enemy.speedBar.Value > hero.speedBar.Value);
 
 			// Not full yet: neither a strike nor a dodge.
-			Engine.PressKey(KeyCode.RightShift);
-			Engine.Step(1f / 30);
-			Engine.ReleaseKey(KeyCode.RightShift);
+			press(KeyCode.RightShift);
 			Assert.NotEqual("cold_hit", heroAnim.skeletonAnimation.AnimationName);
 
 			// The enemy's bar fills first and it strikes: the hero is hurt and his bar starts over.
@@ -60,9 +77,7 @@ namespace Game.Tests
 			for (int i = 0; i < 120 && hero.speedBar.Value < 1f; i++)
 				Engine.Step(1f / 30);
 			Engine.Step(1f / 30);
-			Engine.PressKey(KeyCode.RightShift);
-			Engine.Step(1f / 30);
-			Engine.ReleaseKey(KeyCode.RightShift);
+			press(KeyCode.RightShift);
 			Assert.Equal("cold_hit", heroAnim.skeletonAnimation.AnimationName);
 			Assert.Equal(0f, hero.speedBar.Value);
 			for (int i = 0; i < 30 && enemyAnim.skeletonAnimation.AnimationName != "hurt"; i++)
@@ -73,11 +88,41 @@ namespace Game.Tests
 			for (int i = 0; i < 150 && hero.speedBar.Value < 1f; i++)
 				Engine.Step(1f / 30);
 			Engine.Step(1f / 30);
-			Engine.PressKey(KeyCode.LeftShift);
-			Engine.Step(1f / 30);
-			Engine.ReleaseKey(KeyCode.LeftShift);
+			press(KeyCode.LeftShift);
 			Assert.Equal(-1f, heroAnim.transform.localScale.x);
 			Assert.Equal(0f, hero.speedBar.Value);
+		}
+
+		[Fact]
+		public void aSwingCutShortByAHitLandsNeitherThenNorWithTheHurt()
+		{
+			// The hero's bar is full before the opponent starts; he strikes just before its swing,
+			// his blow cuts it short, and its hurt does not hit him.
+			EnemyNew enemy;
+			CharacterNew hero = duel(out enemy);
+			Engine.Run(2.5f);
+			enemy.gameObject.SetActive(true);
+			for (int i = 0; i < 90 && enemy.speedBar.Value < 0.9f; i++)
+				Engine.Step(1f / 30);
+			press(KeyCode.RightShift);
+			Engine.Run(0.6f);
+			Assert.Equal("hurt", enemy.graphix.skeletonAnimation.AnimationName);
+			Engine.Run(1f);
+			Assert.NotEqual("cold_hurt", hero.graphix.skeletonAnimation.AnimationName);
+
+			// He strikes just after its swing began: its blow cuts his short, and his hurt does not
+			// hit it.
+			hero = duel(out enemy);
+			Engine.Run(2.5f);
+			enemy.gameObject.SetActive(true);
+			for (int i = 0; i < 90 && enemy.graphix.skeletonAnimation.AnimationName != "hit"; i++)
+				Engine.Step(1f / 30);
+			Engine.Run(0.2f);
+			press(KeyCode.RightShift);
+			Engine.Run(0.4f);
+			Assert.Equal("cold_hurt", hero.graphix.skeletonAnimation.AnimationName);
+			Engine.Run(1f);
+			Assert.NotEqual("hurt", enemy.graphix.skeletonAnimation.AnimationName);
 		}
 	}
 }
