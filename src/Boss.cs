@@ -154,6 +154,8 @@ public class Boss : MonoBehaviour
 			}
 			yield return new WaitForSeconds(0.01f);
 		}
+		// The boss comes forward once; a restart replays the appearance where it stands.
+		transform.position += new Vector3(0,0,-2f);
 		cameraMovedIn();
 	}
 
@@ -163,7 +165,6 @@ public class Boss : MonoBehaviour
 		evntSounds.ReceiveEvent("boss_appearance");
 		Character.getInstance().eventSounds.ReceiveEvent("fighting");
 		
-		transform.position += new Vector3(0,0,-2f);
 		transform.FindChild("unknown").gameObject.SetActive(false);
 		leftPart.gameObject.SetActive(true);
 		leftPart.AnimationName = "appearance";

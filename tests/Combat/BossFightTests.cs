@@ -129,6 +129,7 @@ namespace Game.Tests
 		{
 			Boss boss = build();
 			Engine.Run(4f);
+			float z = boss.transform.position.z;
 			choose(boss, boss.centerClickArea);
 			boss.rightClickArea.SimulateClick();
 			CombatScene.runWhile(() => Character.getInstance().State != Character.ActionState.death_battle, 5f);
@@ -140,6 +141,8 @@ namespace Game.Tests
 			Assert.Equal(-300f, Character.getInstance().transform.position.x);
 			Assert.True(boss.centerClickArea.gameObject.activeSelf);
 			Assert.False(boss.rightClickArea.gameObject.activeSelf);
+			// The boss appears again where it stood, no nearer the camera.
+			Assert.Equal(z, boss.transform.position.z);
 		}
 	}
 }
