@@ -52,7 +52,8 @@ public class Pathfinder : MonoBehaviour
 
  	/// <summary>
  	/// Targets either an area (its "waypoint" child) or a preset waypoint. Returns false when the
- 	/// area is not a GameObject, is already the target, or the target has no parent.
+ 	/// area is not a GameObject, is already the target, or the target has no parent, and when the
+ 	/// mover already stands on the target.
  	/// </summary>
  	public bool findPath(object inArea = null, GameObject targetWaypointPreSet = null)
  	{
@@ -153,11 +154,12 @@ public class Pathfinder : MonoBehaviour
 		}
 		// findWay's list is reversed here so index 0 is the first step from the start.
 		this.movingPath.Reverse();
-		this.isMoving = true;
+		// An empty path means the mover already stands on the target: nothing moves.
+		this.isMoving = this.movingPath.Count > 0;
 		base.StartCoroutine("moving");
 		// This always starts the coroutine before returning, so a null path would already have
 		// failed in Reverse.
-		return this.movingPath != null;
+		return this.movingPath.Count > 0;
 	}
 
     private bool gotDestination()

@@ -28,6 +28,10 @@ namespace Game.Tests
 			Engine.Step(1 / 30f);
 			Assert.Equal(top - 236, level.position.y, 2);
 
+			// A click on the room he stands in moves nothing, and the next click still walks him.
+			click(level, "Home");
+			Assert.False(hero.pathfinder.isMoving);
+			Assert.Equal(Character.ActionState.idle, hero.State);
 			click(level, "floor_99/room_right");
 			Assert.Equal(level.Find("floor_99/room_right/waypoint").position, hero.transform.position);
 			Assert.Equal("floor_99", (DbManager.instance.fetch("character")[0] as DbObject).getDataValue("floor_name"));
