@@ -237,7 +237,7 @@ public class Pathfinder : MonoBehaviour
 				    }
 					this.UpdateFloor();
 				    // Entering a room center with a living first enemy stops the walk early; the
-				    // mover then snaps to the target waypoint below.
+				    // waypoint reached then becomes the target below.
 				    if (currentWayPoint.transform.parent.name == "room_center")
 				    {
                         var enemiesContainer = currentWayPoint.transform.parent.FindChild("enemies");
@@ -247,9 +247,9 @@ public class Pathfinder : MonoBehaviour
 				}
 				yield return Time.deltaTime;
 			}
-			// Reached on arrival and also on an early stop, in both cases marking the target as
-			// the current waypoint.
-			this.currentWayPoint = this.targetWayPoint;
+			// Reached on arrival and also on an early stop, in both cases marking the waypoint the
+			// mover stands on as the target.
+			this.targetWayPoint = this.currentWayPoint;
 			this.isMoving = false;
 			if (this.onMovingEnded != null)
 			{
