@@ -81,6 +81,10 @@ public class Pathfinder : MonoBehaviour
 		}
 		else
 		{
+			if (this.isMoving)
+			{
+				base.StopCoroutine("moving");
+			}
 			this.targetWayPoint = targetWaypointPreSet;
 		}
 

@@ -102,9 +102,19 @@ namespace Game.Tests
 			Assert.Equal("2_heads", boss.head.initialSkinName);
 
 			choose(boss, boss.centerClickArea);
-			choose(boss, boss.leftClickArea);
+			Assert.True(boss.leftClickArea.gameObject.activeSelf);
+			boss.leftClickArea.SimulateClick();
+			// The center is offered again as he reaches the left spot: taken at once, it turns him
+			// round at his own pace, one walk at a time.
+			CombatScene.runWhile(() => !boss.centerClickArea.gameObject.activeSelf, 10f);
 			Assert.Equal("hit", boss.head.AnimationName);
-			choose(boss, boss.centerClickArea);
+			Pathfinder walker = Character.getInstance().pathfinder;
+			float x = walker.transform.position.x;
+			boss.centerClickArea.SimulateClick();
+			Engine.Run(0.5f);
+			Assert.InRange(walker.transform.position.x - x, 1f, walker.moveSpeed * 70 * 0.6f);
+			CombatScene.runWhile(() => walker.isMoving, 10f);
+			Engine.Run(0.2f);
 			choose(boss, boss.rightClickArea);
 			Engine.Run(3.5f);
 			Assert.Equal("1_head", boss.head.initialSkinName);
