@@ -32,6 +32,7 @@ public class Pathfinder : MonoBehaviour
 	public GameObject currentWayPoint;
 	public GameObject targetWayPoint;
 	private GameObject nextPoint;
+	private ArrayList tempWayPoints = new ArrayList();
     public object currentArea
     {
         get
@@ -90,9 +91,10 @@ public class Pathfinder : MonoBehaviour
 
 		GameObject previousWayPoint = this.currentWayPoint;
 		// A temporary waypoint at the current position lets a route start mid-edge; it is linked
-		// to both ends of the edge being walked and tagged per mover so removeTempWaypoints
-		// deletes only this mover's temps.
+		// to both ends of the edge being walked, tagged per kind of mover and kept in this mover's
+		// list so removeTempWaypoints deletes only this mover's temps.
 		GameObject tempWayPoint = new GameObject("temp_waypoint");
+		this.tempWayPoints.Add(tempWayPoint);
 
 		// Objects named exactly "Character" get the character tag; every other mover is treated as
 		// an enemy.
@@ -345,12 +347,16 @@ public class Pathfinder : MonoBehaviour
 
 	private void removeTempWaypoints()
 	{
-		// Only temps of this mover's kind are removed, matching the tag set in findPath.
+		// Only this mover's own temps are removed, found by the tag set in findPath.
 		string tempTag = base.name == "Character" ? "temp_waypoint_character" : "temp_waypoint_enemy";
 		GameObject[] objectsWithTag = GameObject.FindGameObjectsWithTag(tempTag);
 		foreach (GameObject obj in objectsWithTag)
 		{
-			UnityEngine.Object.Destroy(obj);
+			if (this.tempWayPoints.Contains(obj))
+			{
+				this.tempWayPoints.Remove(obj);
+				UnityEngine.Object.Destroy(obj);
+			}
 		}
 	}
 }
