@@ -125,7 +125,7 @@ public class EventsManager : MonoBehaviour {
 		case "BAD_EVENT_3":
 			Character.getInstance().model.food -= 20;
 			if (Character.getInstance().model.food < 0) {
-				Character.getInstance().model.food = 20;
+				Character.getInstance().model.food = 0;
 			}
 			break;
 		case "BAD_EVENT_4":

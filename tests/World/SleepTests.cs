@@ -41,26 +41,54 @@ namespace Game.Tests
 			Assert.Null(GameObject.Find("preload_overlay"));
 		}
 
-		[Fact]
-		public void theBedsMenuProjectsTheHoursAndSleepingBringsTheNightsEventAppliedOnDismiss()
+		/// <summary>
+		/// Every night is bad and brings one of these; the events manager reads them anew (it
+		/// reads the table once per run).
+		/// </summary>
+		static void onlyBadEvents(params string[] kept)
 		{
-			Character hero = WorldScene.hero();
-			GameObject bed = new GameObject("bed");
-			bed.AddComponent<tk2dSprite>();
-			bed.AddComponent<Bed>();
-			hero.model.health = 50;
-			// The perk that halves hunger, and poisoned.
-			SettingsManager.getI.passivePerk = "PASSIVE_PERK_2";
-			hero.model.isPoison = true;
-			// Only two bad events, and every night is bad.
 			setRow("random_generation_vars", "name", "bad_events_percent", "value", "101");
 			System.Collections.ArrayList events = DbManager.instance.fetch("events");
 			for (int i = events.Count - 1; i >= 0; i--)
 			{
 				string name = (events[i] as DbObject).getDataValue("name");
-				if (name.StartsWith("BAD") && name != "BAD_EVENT_2" && name != "BAD_EVENT_6")
+				if (name.StartsWith("BAD") && System.Array.IndexOf(kept, name) < 0)
 					DbManager.instance.delete(events[i] as DbObject);
 			}
+			new EventsManager();
+		}
+
+		static GameObject bed()
+		{
+			GameObject bed = new GameObject("bed");
+			bed.AddComponent<tk2dSprite>();
+			bed.AddComponent<Bed>();
+			return bed;
+		}
+
+		[Fact]
+		public void aNightThatTakesFoodLeavesNoneWhenTheHeroHasLessThanItTakes()
+		{
+			Character hero = WorldScene.hero();
+			hero.model.food = 10;
+			onlyBadEvents("BAD_EVENT_3");
+			sleep(bed(), 1);
+			Assert.Equal("BAD_EVENT_3", EventsManager.getI.currentEventName);
+			Assert.Equal(0f, hero.model.food);
+			dismiss();
+		}
+
+		[Fact]
+		public void theBedsMenuProjectsTheHoursAndSleepingBringsTheNightsEventAppliedOnDismiss()
+		{
+			Character hero = WorldScene.hero();
+			GameObject bed = SleepTests.bed();
+			hero.model.health = 50;
+			// The perk that halves hunger, and poisoned.
+			SettingsManager.getI.passivePerk = "PASSIVE_PERK_2";
+			hero.model.isPoison = true;
+			// Only two bad events, and every night is bad.
+			onlyBadEvents("BAD_EVENT_2", "BAD_EVENT_6");
 
 			bed.GetComponent<tk2dUIItem>().SimulateClick();
 			Transform menu = GameObject.Find("UI").transform.Find("Modal/sleeping_manager");
