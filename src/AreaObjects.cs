@@ -40,7 +40,11 @@ public class AreaObjects : MonoBehaviour {
 					
 					if(!currentEnemy.isDead) {
 						thereIsAliveEnemyInRoom = true;
-						currentEnemy.onDeath_evnt += onEnemyDeath;
+						// Held only while the room is shown, so repeated shows never stack it.
+						currentEnemy.onDeath_evnt -= onEnemyDeath;
+						if(value) {
+							currentEnemy.onDeath_evnt += onEnemyDeath;
+						}
 					}
 				}
 			}

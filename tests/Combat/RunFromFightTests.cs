@@ -32,6 +32,14 @@ namespace Game.Tests
 			CombatScene.runWhile(() => hero.pathfinder.isMoving, 10f);
 			Assert.Equal("room_center", hero.model.room_name);
 			Assert.Equal(90f, hero.model.health);
+
+			// Back in the room the fight goes on, and the enemy's death empties it once.
+			hero.model.health = 1000;
+			CombatScene.walkTo(50, "left");
+			int emptied = 0;
+			NotificationCenter.getI.addCallback("noEnemyInRoom", sender => emptied++);
+			CombatScene.fight(CombatScene.enemy(50, "left", "enemy_1"));
+			Assert.Equal(1, emptied);
 		}
 	}
 }
