@@ -316,13 +316,13 @@ public class BaseEnemy : BaseInteractiveComponent
 	}
 
 	/// <summary>
-	/// Appends the suffix each time it runs while dead, so calling it more than once on the same
-	/// RoomObject stacks suffixes.
+	/// Appends the suffix once while dead; initialize re-enters configurate, so this runs twice on
+	/// the first configuration.
 	/// </summary>
 	private void checkIcon()
 	{
 		
-		if (isDead)
+		if (isDead && !(GetComponent<RoomObject>().iconName ?? string.Empty).EndsWith("_dead"))
         {
             GetComponent<RoomObject>().iconName += "_dead";
         }

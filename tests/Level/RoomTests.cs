@@ -17,6 +17,7 @@ namespace Game.Tests
 			Transform room = level.Find("floor_99/room_left");
 			UI_PC_ClickZone corpse = room.Find("enemies/enemy_1").GetComponent<UI_PC_ClickZone>();
 			Assert.False(corpse.isActive);
+			Assert.Equal("_dead", corpse.GetComponent<RoomObject>().iconName);
 
 			WalkingTests.click(level, "floor_99/room_left");
 			Assert.Null(room.Find("unknown"));
