@@ -84,8 +84,9 @@ public class AreaClick : MonoBehaviour {
 				}
 				
 				if(problem == "MONSTER_STOPPER_PHRASE") {
-					// Monster lock only blocks rooms on the hero's floor or higher by number.
-					if((System.Convert.ToInt32(transform.parent.name.Substring(6)) >= System.Convert.ToInt32(character.model.floor_name.Substring(6)))) {
+					// Monster lock only blocks rooms on the hero's floor or higher by number; Home is
+					// above every floor.
+					if(character.model.floor_name != "Home" && (System.Convert.ToInt32(transform.parent.name.Substring(6)) >= System.Convert.ToInt32(character.model.floor_name.Substring(6)))) {
 						NotificationCenter.getI.postNotification("clickedLockedRoom", this);
 
 						if(character.pathfinder.isMoving) {
