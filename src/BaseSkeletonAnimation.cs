@@ -21,7 +21,7 @@ public class BaseSkeletonAnimation : MonoBehaviour {
 	public event Action<BaseSkeletonAnimation> onAnimationFinished_evnt;
 	public event Action<string> onAnimationEvent_evnt;
 	
-	void onEnable(){
+	void OnEnable(){
 		play();
 	}
 
