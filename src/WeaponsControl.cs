@@ -153,6 +153,8 @@ public class WeaponsControl : MonoBehaviour
 	/// </summary>
 	public void outWeapon()
 	{
+        // Holstering starts now, so a draw asked for meanwhile plays in full.
+        this.isWithWeaponNow = false;
         this.animationGraphix.onAnimationFinished_evnt += weaponOutEnded;
         this.animationGraphix.changeAnimation(this.currentWeaponType + "_hide", false, false);
 
