@@ -80,7 +80,7 @@ public class WeaponsControl : MonoBehaviour
 
 		if (this.isWithWeaponNow)
 		{
-			if (this.currentWeaponName != "hands")
+			if (this.oldWeaponName != "hands")
 			{
 				this.changeAttachmentWeapon(this.oldWeaponName);
 			}
