@@ -24,8 +24,9 @@ public class BaseLight : MonoBehaviour {
         }else{
             gameObject.SetActive(true);
             lightItem = GetComponent<Light>();
-            // The intensity set in the scene is read on each enable as the level to fade up to.
-            lightStrong = lightItem.intensity;
+            // The intensity set in the scene is read on the first enable as the level to fade up
+            // to; later enables may find it mid-fade.
+            if (lightStrong == 0) lightStrong = lightItem.intensity;
             lightItem.intensity = 0;
             StartCoroutine("lightIn");
         }
