@@ -32,6 +32,7 @@ public class Pathfinder : MonoBehaviour
 	public GameObject currentWayPoint;
 	public GameObject targetWayPoint;
 	private GameObject nextPoint;
+	private ArrayList tempWayPoints = new ArrayList();
     public object currentArea
     {
         get
@@ -52,7 +53,8 @@ public class Pathfinder : MonoBehaviour
 
  	/// <summary>
  	/// Targets either an area (its "waypoint" child) or a preset waypoint. Returns false when the
- 	/// area is not a GameObject, is already the target, or the target has no parent.
+ 	/// area is not a GameObject, is already the target, or the target has no parent, and when the
+ 	/// mover already stands on the target.
  	/// </summary>
  	public bool findPath(object inArea = null, GameObject targetWaypointPreSet = null)
  	{
@@ -80,14 +82,19 @@ public class Pathfinder : MonoBehaviour
 		}
 		else
 		{
+			if (this.isMoving)
+			{
+				base.StopCoroutine("moving");
+			}
 			this.targetWayPoint = targetWaypointPreSet;
 		}
 
 		GameObject previousWayPoint = this.currentWayPoint;
 		// A temporary waypoint at the current position lets a route start mid-edge; it is linked
-		// to both ends of the edge being walked and tagged per mover so removeTempWaypoints
-		// deletes only this mover's temps.
+		// to both ends of the edge being walked, tagged per kind of mover and kept in this mover's
+		// list so removeTempWaypoints deletes only this mover's temps.
 		GameObject tempWayPoint = new GameObject("temp_waypoint");
+		this.tempWayPoints.Add(tempWayPoint);
 
 		// Objects named exactly "Character" get the character tag; every other mover is treated as
 		// an enemy.
@@ -153,11 +160,12 @@ public class Pathfinder : MonoBehaviour
 		}
 		// findWay's list is reversed here so index 0 is the first step from the start.
 		this.movingPath.Reverse();
-		this.isMoving = true;
+		// An empty path means the mover already stands on the target: nothing moves.
+		this.isMoving = this.movingPath.Count > 0;
 		base.StartCoroutine("moving");
 		// This always starts the coroutine before returning, so a null path would already have
 		// failed in Reverse.
-		return this.movingPath != null;
+		return this.movingPath.Count > 0;
 	}
 
     private bool gotDestination()
@@ -235,7 +243,7 @@ public class Pathfinder : MonoBehaviour
 				    }
 					this.UpdateFloor();
 				    // Entering a room center with a living first enemy stops the walk early; the
-				    // mover then snaps to the target waypoint below.
+				    // waypoint reached then becomes the target below.
 				    if (currentWayPoint.transform.parent.name == "room_center")
 				    {
                         var enemiesContainer = currentWayPoint.transform.parent.FindChild("enemies");
@@ -245,9 +253,9 @@ public class Pathfinder : MonoBehaviour
 				}
 				yield return Time.deltaTime;
 			}
-			// Reached on arrival and also on an early stop, in both cases marking the target as
-			// the current waypoint.
-			this.currentWayPoint = this.targetWayPoint;
+			// Reached on arrival and also on an early stop, in both cases marking the waypoint the
+			// mover stands on as the target.
+			this.targetWayPoint = this.currentWayPoint;
 			this.isMoving = false;
 			if (this.onMovingEnded != null)
 			{
@@ -339,12 +347,16 @@ public class Pathfinder : MonoBehaviour
 
 	private void removeTempWaypoints()
 	{
-		// Only temps of this mover's kind are removed, matching the tag set in findPath.
+		// Only this mover's own temps are removed, found by the tag set in findPath.
 		string tempTag = base.name == "Character" ? "temp_waypoint_character" : "temp_waypoint_enemy";
 		GameObject[] objectsWithTag = GameObject.FindGameObjectsWithTag(tempTag);
 		foreach (GameObject obj in objectsWithTag)
 		{
-			UnityEngine.Object.Destroy(obj);
+			if (this.tempWayPoints.Contains(obj))
+			{
+				this.tempWayPoints.Remove(obj);
+				UnityEngine.Object.Destroy(obj);
+			}
 		}
 	}
 }

@@ -80,7 +80,7 @@ public class WeaponsControl : MonoBehaviour
 
 		if (this.isWithWeaponNow)
 		{
-			if (this.currentWeaponName != "hands")
+			if (this.oldWeaponName != "hands")
 			{
 				this.changeAttachmentWeapon(this.oldWeaponName);
 			}
@@ -153,6 +153,8 @@ public class WeaponsControl : MonoBehaviour
 	/// </summary>
 	public void outWeapon()
 	{
+        // Holstering starts now, so a draw asked for meanwhile plays in full.
+        this.isWithWeaponNow = false;
         this.animationGraphix.onAnimationFinished_evnt += weaponOutEnded;
         this.animationGraphix.changeAnimation(this.currentWeaponType + "_hide", false, false);
 
