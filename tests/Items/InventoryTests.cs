@@ -79,7 +79,8 @@ namespace Game.Tests
 		[Fact]
 		public void theBagAndTheIKeyOpenTheInventoryAwayFromHomeButNotInAFightOrOverThePauseMenu()
 		{
-			Character hero = CombatScene.build(60, "room_left", new string[0], "center:enemy_1");
+			// Speed 0: the enemy strikes first, so the fight begins as he comes in.
+			Character hero = CombatScene.build(60, "room_left", new[] { "speed", "0" }, "center:enemy_1");
 			ItemsScene.camera();
 			hero.model.addInventoryItem("water", 1);
 			hero.model.food = 50;
