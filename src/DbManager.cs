@@ -97,8 +97,7 @@ public class DbManager {
 			catch(KeyNotFoundException) {}
 			data.Add(name, value);
 		}
-		DbObject newObj = new DbObject(tableName, data, index);
-		return newObj;
+		return new DbObject(tableName, data, index);
 	}
 	
 	/// <summary>
@@ -116,7 +115,6 @@ public class DbManager {
 		newNode.childNodes = new ArrayList();
 		
 		ArrayList fields = getTableFields(obj.tableName);
-		Hashtable data = new Hashtable();
 		foreach(string name in fields) {
 			newNode.attributes.Add(name, obj.getDataValue(name));
 		}

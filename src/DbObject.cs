@@ -76,8 +76,7 @@ public class DbObject {
 	public virtual string getDataValue(string key) {
 		// Missing fields read as empty string, never null.
 		if(_data.ContainsKey(key)) {
-			string dataValue = _data[key];
-			return dataValue;
+			return _data[key];
 		}
 		else {
 			return string.Empty;
