@@ -315,8 +315,8 @@ public class DbManager {
 	public void addEqualCriteria(string key, object value) {
 		// The first value for a key wins; repeated calls with the same key before a fetch are
 		// ignored.
-		if(! _equalCriteriaParams.ContainsKey((object) key)) {
-			_equalCriteriaParams.Add((object) key, value);
+		if(! _equalCriteriaParams.ContainsKey(key)) {
+			_equalCriteriaParams.Add(key, value);
 		}
 	}
 	
