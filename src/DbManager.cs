@@ -264,7 +264,7 @@ public class DbManager {
 		CustomXMLNode table = _customStorage.storage[obj.tableName] as CustomXMLNode;
 		// Appended, the record's index is the old count, i.e. the last slot; with three records
 		// the new one gets index 3.
-		int childCount = table.childNodes.Count - 1;
+		int lastIndex = table.childNodes.Count - 1;
 		
 		// Without toEnd a non-empty table goes through insertChild, which puts the record first.
 		if(table.childNodes.Count == 0 || toEnd) {
@@ -276,7 +276,7 @@ public class DbManager {
 		
 		// Only takes effect on a manually created object (index -1); the DbObject setter rejects
 		// overwriting a valid index.
-		obj.index = toEnd ? childCount + 1 : 0;
+		obj.index = toEnd ? lastIndex + 1 : 0;
 	}
 	
 	/// <summary>
