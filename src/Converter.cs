@@ -11,7 +11,7 @@ public class Converter
     public static Hashtable HashtableFromXmlAttributedNode(XmlNode node)
     {
         Hashtable attrubs = new Hashtable();
-        for (int attIndex = node.Attributes.Count, i = 0; i < attIndex; i++)
+        for (int attCount = node.Attributes.Count, i = 0; i < attCount; i++)
         {
             attrubs.Add(node.Attributes.Item(i).Name, node.Attributes.Item(i).Value);
         }
