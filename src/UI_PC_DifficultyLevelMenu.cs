@@ -20,12 +20,12 @@ public class UI_PC_DifficultyLevelMenu : MonoBehaviour
 	public event Action<UI_PC_DifficultyLevelMenu> onNo_evnt;
 	private void Start()
 	{
-		DbObject dbObject = DbManager.instance.fetch("settings")[0] as DbObject;
-		this.isHardcoreEnable = (dbObject.getDataValue("is_hc_available") == "True");
+		DbObject settings = DbManager.instance.fetch("settings")[0] as DbObject;
+		this.isHardcoreEnable = (settings.getDataValue("is_hc_available") == "True");
 		DbManager.instance.addEqualCriteria("name", "death_count");
-		DbObject dbObject2 = DbManager.instance.fetch("achievement_vars")[0] as DbObject;
+		DbObject deathCount = DbManager.instance.fetch("achievement_vars")[0] as DbObject;
 		// Easy unlocks only after at least one recorded death.
-		this.isEasyEnable = (dbObject2.getDataValue("value") != "0");
+		this.isEasyEnable = (deathCount.getDataValue("value") != "0");
 		if (this.isHardcoreEnable)
 		{
 			this.levelHardcoreButton.OnUpUIItem += new Action<tk2dUIItem>(this.onLevelButtonUp);
@@ -58,7 +58,7 @@ public class UI_PC_DifficultyLevelMenu : MonoBehaviour
 		this.closeButton.OnUp += new Action(this.close);
 		this.closeButton.OnHoverOverUIItem += new Action<tk2dUIItem>(this.onAnyButtonHoverOver);
 		this.closeButton.OnHoverOutUIItem += new Action<tk2dUIItem>(this.onAnyButtonHoverOut);
-		this.tutorialCheckbox.IsOn = (dbObject.getDataValue("tutorial") == "True");
+		this.tutorialCheckbox.IsOn = (settings.getDataValue("tutorial") == "True");
 		this.tutorialCheckbox.OnToggle += new Action<tk2dUIToggleButton>(this.onTutorialSwitch);
 	}
 	private void onAnyButtonHoverOver(tk2dUIItem item)
@@ -90,10 +90,10 @@ public class UI_PC_DifficultyLevelMenu : MonoBehaviour
 	}
 	private void onTutorialSwitch(tk2dUIToggleButton checkbox)
 	{
-		DbObject dbObject = DbManager.instance.fetch("settings")[0] as DbObject;
+		DbObject settings = DbManager.instance.fetch("settings")[0] as DbObject;
 		// Saved straight away, so the tutorial choice persists even if the menu is closed without
 		// picking a level.
-		dbObject.setDataValue("tutorial", this.tutorialCheckbox.IsOn.ToString());
-		DbManager.instance.save(dbObject);
+		settings.setDataValue("tutorial", this.tutorialCheckbox.IsOn.ToString());
+		DbManager.instance.save(settings);
 	}
 }
