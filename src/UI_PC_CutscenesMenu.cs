@@ -16,11 +16,11 @@ public class UI_PC_CutscenesMenu : MonoBehaviour
 	private void Start()
 	{
 		this.closeButton.OnUp += new Action(this.close);
-		this.startOne.OnUpUIItem += new Action<tk2dUIItem>(this.onCutsceneButtonClosed);
-		this.endOne.OnUpUIItem += new Action<tk2dUIItem>(this.onCutsceneButtonClosed);
-		this.endTwo.OnUpUIItem += new Action<tk2dUIItem>(this.onCutsceneButtonClosed);
-		this.endThree.OnUpUIItem += new Action<tk2dUIItem>(this.onCutsceneButtonClosed);
-		this.endFour.OnUpUIItem += new Action<tk2dUIItem>(this.onCutsceneButtonClosed);
+		this.startOne.OnUpUIItem += new Action<tk2dUIItem>(this.onCutsceneButtonUp);
+		this.endOne.OnUpUIItem += new Action<tk2dUIItem>(this.onCutsceneButtonUp);
+		this.endTwo.OnUpUIItem += new Action<tk2dUIItem>(this.onCutsceneButtonUp);
+		this.endThree.OnUpUIItem += new Action<tk2dUIItem>(this.onCutsceneButtonUp);
+		this.endFour.OnUpUIItem += new Action<tk2dUIItem>(this.onCutsceneButtonUp);
 		this.refresh();
 	}
 	private void refresh()
@@ -33,7 +33,7 @@ public class UI_PC_CutscenesMenu : MonoBehaviour
 		this.setCutsceneEnabled(this.endThree, DbManager.instance.getDataFromTable("cutscenes", "name", "end_3").getDataValue("is_unlocked").Contains("True"));
 		this.setCutsceneEnabled(this.endFour, DbManager.instance.getDataFromTable("cutscenes", "name", "end_3").getDataValue("is_unlocked") == "Truely");
 	}
-	private void onCutsceneButtonClosed(tk2dUIItem itemClicked)
+	private void onCutsceneButtonUp(tk2dUIItem itemClicked)
 	{
 		// The button's GameObject name is the cutscene key, so renaming a button changes which
 		// cutscene plays.
