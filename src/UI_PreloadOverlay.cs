@@ -31,21 +31,21 @@ public class UI_PreloadOverlay : MonoBehaviour
             overlay = Instantiate(Resources.Load("UI/pc/ui_pc_preload_overlay")) as GameObject;
             overlay.name = "preload_overlay";
         }
-        UI_PreloadOverlay ngo = overlay.GetComponent<UI_PreloadOverlay>();
+        UI_PreloadOverlay preloadOverlay = overlay.GetComponent<UI_PreloadOverlay>();
 
-        ngo.type = type_in;
+        preloadOverlay.type = type_in;
 
         switch (type_in)
         {
             case UI_PreloadOverlayTypes.LOADING:
-                ngo.showLoading();
+                preloadOverlay.showLoading();
                 break;
             case UI_PreloadOverlayTypes.SLEEP:
-                ngo.showLoading();
+                preloadOverlay.showLoading();
                 break;
         }
 
-        return ngo;
+        return preloadOverlay;
     }
 
     public void showLoading()
