@@ -8,16 +8,16 @@ public class ResolutionChecker : MonoBehaviour {
 
     private Resolution[] GetCorrectResolutions()
     {
-        List<Resolution> arr = new List<Resolution>();
+        List<Resolution> correctResolutions = new List<Resolution>();
         Resolution[] resolutions = Screen.resolutions;
         for (int a = 0; a < resolutions.Length; a++)
         {
             // Keeps only modes at least 1024 wide, in the order Screen.resolutions gives them.
             if(resolutions[a].width >= 1024)
-            arr.Add(resolutions[a]);
+            correctResolutions.Add(resolutions[a]);
         }
 
-        return arr.ToArray();
+        return correctResolutions.ToArray();
     }
 
     public void Awake()
