@@ -151,7 +151,7 @@ public class RandomRulesMaker : MonoBehaviour
 	/// Rebuilds a point's children from the XML, saving the point first if it has no data yet. Only
 	/// missing children, matched by name, are created.
 	/// </summary>
-	public void checkPoint(RandomRulesMaker_Point point, int wtfCount = 0)
+	public void checkPoint(RandomRulesMaker_Point point, int passCount = 0)
 	{
 		XmlNode thisPointData = getPointData(point);
 		if (thisPointData == null)
@@ -192,16 +192,16 @@ public class RandomRulesMaker : MonoBehaviour
 					newPointSprite.SetSprite(currentPointVarData.Attributes["name"].Value);
 					newPointSprite.transform.localPosition = new Vector3(Single.Parse(currentPointVarData.Attributes["x"].Value), Single.Parse(currentPointVarData.Attributes["y"].Value), newPointSprite.transform.localPosition.z);
 					newPoint.GetComponent<RandomRulesMaker_Point>().useIndependentList = Convert.ToBoolean(currentPointVarData.Attributes["use_indpndnt"].Value);
-					checkPoint(newPoint.GetComponent<RandomRulesMaker_Point>(), wtfCount);
+					checkPoint(newPoint.GetComponent<RandomRulesMaker_Point>(), passCount);
 				}
 			}
 		}
-		// Re-runs until wtfCount reaches 5, so a top-level call with 0 makes six passes. Children
+		// Re-runs until passCount reaches 5, so a top-level call with 0 makes six passes. Children
 		// start from the parent's current count.
-		if (wtfCount < 5)
+		if (passCount < 5)
 		{
-			wtfCount++;
-			checkPoint(point, wtfCount);
+			passCount++;
+			checkPoint(point, passCount);
 		}
 	}
 	
