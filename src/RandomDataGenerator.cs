@@ -53,11 +53,11 @@ public class RandomDataGenerator : MonoBehaviour {
 		ArrayList usedUniqueVars = new ArrayList();
 		bool isBlockPowered = true;
 
-		for (int num = 0; num < numOfFloors; num++) {
-			int floorIndex = 99 - num;
+		for (int generatedFloors = 0; generatedFloors < numOfFloors; generatedFloors++) {
+			int floorIndex = 99 - generatedFloors;
 			// A shield powers its floor and the four below it, so the floors go in blocks of five
 			// from floor 99 down. A block without power gets its shield on its top floor.
-			bool isBlockTop = num % 5 == 0;
+			bool isBlockTop = generatedFloors % 5 == 0;
 			if (isBlockTop) {
 				isBlockPowered = rnd.Next(100) >= noElectricityPercent;
 			}
@@ -96,7 +96,7 @@ public class RandomDataGenerator : MonoBehaviour {
 			DbManager.instance.save(floorData);
 
 			if (onFloorGenerated_evnt != null) {
-				onFloorGenerated_evnt((num + 1) * 100 / numOfFloors);
+				onFloorGenerated_evnt((generatedFloors + 1) * 100 / numOfFloors);
 			}
 			yield return null;
 		}
