@@ -97,8 +97,7 @@ public class DbManager {
 			catch(KeyNotFoundException) {}
 			data.Add(name, value);
 		}
-		DbObject newObj = new DbObject(tableName, data, index);
-		return newObj;
+		return new DbObject(tableName, data, index);
 	}
 	
 	/// <summary>
@@ -116,7 +115,6 @@ public class DbManager {
 		newNode.childNodes = new ArrayList();
 		
 		ArrayList fields = getTableFields(obj.tableName);
-		Hashtable data = new Hashtable();
 		foreach(string name in fields) {
 			newNode.attributes.Add(name, obj.getDataValue(name));
 		}
@@ -266,7 +264,7 @@ public class DbManager {
 		CustomXMLNode table = _customStorage.storage[obj.tableName] as CustomXMLNode;
 		// Appended, the record's index is the old count, i.e. the last slot; with three records
 		// the new one gets index 3.
-		int childCount = table.childNodes.Count - 1;
+		int lastIndex = table.childNodes.Count - 1;
 		
 		// Without toEnd a non-empty table goes through insertChild, which puts the record first.
 		if(table.childNodes.Count == 0 || toEnd) {
@@ -278,7 +276,7 @@ public class DbManager {
 		
 		// Only takes effect on a manually created object (index -1); the DbObject setter rejects
 		// overwriting a valid index.
-		obj.index = toEnd ? childCount + 1 : 0;
+		obj.index = toEnd ? lastIndex + 1 : 0;
 	}
 	
 	/// <summary>
@@ -317,8 +315,8 @@ public class DbManager {
 	public void addEqualCriteria(string key, object value) {
 		// The first value for a key wins; repeated calls with the same key before a fetch are
 		// ignored.
-		if(! _equalCriteriaParams.ContainsKey((object) key)) {
-			_equalCriteriaParams.Add((object) key, value);
+		if(! _equalCriteriaParams.ContainsKey(key)) {
+			_equalCriteriaParams.Add(key, value);
 		}
 	}
 	
