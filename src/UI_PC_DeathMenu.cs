@@ -17,59 +17,59 @@ public class UI_PC_DeathMenu : MonoBehaviour
 	{
 		this.toMainMenuButton.OnUp += new Action(this.toMainMenu);
 		ArrayList newPerks = PerksManager.getI.getNewPerks();
-		ArrayList arrayList = new ArrayList();
+		ArrayList perkIcons = new ArrayList();
 		for (int i = 0; i < newPerks.Count; i++)
 		{
-			DbObject dbObject = newPerks[i] as DbObject;
-			GameObject gameObject = UnityEngine.Object.Instantiate(this.perk) as GameObject;
-			gameObject.transform.parent = this.perk.transform.parent;
-			gameObject.transform.position = this.perk.transform.position;
+			DbObject perkData = newPerks[i] as DbObject;
+			GameObject perkIcon = UnityEngine.Object.Instantiate(this.perk) as GameObject;
+			perkIcon.transform.parent = this.perk.transform.parent;
+			perkIcon.transform.position = this.perk.transform.position;
 			// New perk icons are laid out 60 units apart; the container is then shifted left by
 			// half the row width, e.g. three perks span 120, shift -60.
-			gameObject.transform.position += new Vector3((float)(i * 60), 0f);
-			gameObject.GetComponent<tk2dSprite>().SetSprite(dbObject.getDataValue("name"));
-			arrayList.Add(gameObject);
+			perkIcon.transform.position += new Vector3((float)(i * 60), 0f);
+			perkIcon.GetComponent<tk2dSprite>().SetSprite(perkData.getDataValue("name"));
+			perkIcons.Add(perkIcon);
 		}
-		this.perksContainer.position += new Vector3((float)(-(arrayList.Count - 1) * 60 / 2), 0f);
+		this.perksContainer.position += new Vector3((float)(-(perkIcons.Count - 1) * 60 / 2), 0f);
 		// The template is destroyed only after it has been cloned.
 		UnityEngine.Object.Destroy(this.perk);
-		if (arrayList.Count == 0)
+		if (perkIcons.Count == 0)
 		{
 			UnityEngine.Object.Destroy(this.newPerksText);
 		}
-		DbObject dbObject2 = DbManager.instance.fetch("character")[0] as DbObject;
-		if (dbObject2.getDataValue("floor_name") == "Home")
+		DbObject characterData = DbManager.instance.fetch("character")[0] as DbObject;
+		if (characterData.getDataValue("floor_name") == "Home")
 		{
 			this.floor.text = "100";
 		}
 		else
 		{
 			// Floor names carry a six-character prefix before the number; Home shows as 100.
-			this.floor.text = dbObject2.getDataValue("floor_name").Substring(6);
+			this.floor.text = characterData.getDataValue("floor_name").Substring(6);
 		}
 		if (Convert.ToInt32(this.floor.text) < 10)
 		{
 			SelvolioAchievementsManager.getI.achievementUnlocked("achievement_36");
 		}
-		DbObject dataFromTable = DbManager.instance.getDataFromTable("achievement_vars", "name", "death_count");
-		int num = Convert.ToInt32(dataFromTable.getDataValue("value"));
-		num++;
+		DbObject deathCountData = DbManager.instance.getDataFromTable("achievement_vars", "name", "death_count");
+		int deathCount = Convert.ToInt32(deathCountData.getDataValue("value"));
+		deathCount++;
 		// The counter was just incremented, so this is always true and the first-death achievement
 		// fires on every death.
-		if (num >= 1)
+		if (deathCount >= 1)
 		{
 			SelvolioAchievementsManager.getI.achievementUnlocked("achievement_19");
 		}
-		if (num >= 20)
+		if (deathCount >= 20)
 		{
 			SelvolioAchievementsManager.getI.achievementUnlocked("achievement_40");
 		}
-		if (num >= 100)
+		if (deathCount >= 100)
 		{
 			SelvolioAchievementsManager.getI.achievementUnlocked("achievement_46");
 		}
-		dataFromTable.setDataValue("value", num.ToString());
-		DbManager.instance.save(dataFromTable);
+		deathCountData.setDataValue("value", deathCount.ToString());
+		DbManager.instance.save(deathCountData);
 		this.floor.Commit();
 		SavesManager.getI.beginNewGame();
 	}
