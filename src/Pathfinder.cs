@@ -270,7 +270,7 @@ public class Pathfinder : MonoBehaviour
 		// Floor and room events fire only when stepping to a room's "waypoint" node.
 		if (this.nextPoint.name == "waypoint")
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
+			Dictionary<string, string> floorWaypointInfo = new Dictionary<string, string>();
 			string floorName;
 			string roomName;
 			if (this.currentWayPoint.transform.parent.name == "Home")
@@ -280,8 +280,8 @@ public class Pathfinder : MonoBehaviour
 			}
 			else
 			{
-				Floor component = this.currentWayPoint.transform.parent.GetComponent<Floor>();
-				if (component != null && (component.isFirstFloor || component.isSuperSecretFloor))
+				Floor floor = this.currentWayPoint.transform.parent.GetComponent<Floor>();
+				if (floor != null && (floor.isFirstFloor || floor.isSuperSecretFloor))
 				{
 					floorName = this.currentWayPoint.transform.parent.name;
 					roomName = this.currentWayPoint.transform.parent.name;
@@ -292,11 +292,11 @@ public class Pathfinder : MonoBehaviour
 					roomName = this.currentWayPoint.transform.parent.name;
 				}
 			}
-			dictionary.Add("floorName", floorName);
-			dictionary.Add("roomName", roomName);
+			floorWaypointInfo.Add("floorName", floorName);
+			floorWaypointInfo.Add("roomName", roomName);
 			if (this.checkFloorAndWaypoint != null)
 			{
-				this.checkFloorAndWaypoint(dictionary);
+				this.checkFloorAndWaypoint(floorWaypointInfo);
 			}
 			if (this.onChangedRoom != null)
 			{
@@ -333,10 +333,10 @@ public class Pathfinder : MonoBehaviour
     {
         bool result = false;
         // Looks up the character's floor and room by name; any living child of "enemies" counts.
-        Transform roomCenter = GameObject.Find(Character.getInstance().model.floor_name).transform.FindChild(Character.getInstance().model.room_name).FindChild("enemies");
-        for (int i = 0; i < roomCenter.childCount; i++)
+        Transform roomEnemies = GameObject.Find(Character.getInstance().model.floor_name).transform.FindChild(Character.getInstance().model.room_name).FindChild("enemies");
+        for (int i = 0; i < roomEnemies.childCount; i++)
         {
-            if (!roomCenter.GetChild(i).GetComponent<BaseEnemy>().isDead)
+            if (!roomEnemies.GetChild(i).GetComponent<BaseEnemy>().isDead)
             {
                 result = true;
                 break;
