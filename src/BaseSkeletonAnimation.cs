@@ -171,17 +171,17 @@ public class BaseSkeletonAnimation : MonoBehaviour {
 	
 	string getRandomSkinName(){
 		System.Random rnd = new System.Random();
-		int num = 0;
+		int skinIndex = 0;
 		if (skins!=null && skins.Count>1)
 		{
 			// Next(1, Count) never picks index 0, so the first skin is left out whenever more than
 			// one skin exists; with one skin index 0 is used.
-			num = rnd.Next(1, skins.Count);
+			skinIndex = rnd.Next(1, skins.Count);
 		}
 		string skinName = string.Empty;
 		if (skins!=null)
 		{
-			skinName = skins[num].ToString();
+			skinName = skins[skinIndex].ToString();
 		}
 		
 		return skinName;
