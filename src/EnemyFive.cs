@@ -20,7 +20,7 @@ public class EnemyFive : BaseEnemy{
 	private int uniqueIdleChance = 30;
 	private RoomTrigger charRoomTrigger;
 	private bool isAlone;
-	private int emptyRoomNumber;
+	private int emptyRoomFloorNum;
 
 	public EnemyFive(){}
 
@@ -170,7 +170,7 @@ public class EnemyFive : BaseEnemy{
 		var floorIndex = Convert.ToInt32(roomTransform.name.Substring("floor_".Length));
 		var emptyRoom = findAnEmptyRoom(floorIndex);
 		// The destination is saved before moving so a reload finds the enemy in its new room.
-		dbObj.setDataValue("floor_index", emptyRoomNumber.ToString());
+		dbObj.setDataValue("floor_index", emptyRoomFloorNum.ToString());
 		dbObj.setDataValue("room", emptyRoom.name.Substring("room_".Length));
 		DbManager.instance.save(dbObj);
 		pathfinder.currentWayPoint = transform.parent.FindChild("waypoint").gameObject;
@@ -194,14 +194,14 @@ public class EnemyFive : BaseEnemy{
 		}else{
 			emptyRoom = floor.FindChild("room_right").gameObject;
 		}
-		emptyRoomNumber = emptyFloorNum;
+		emptyRoomFloorNum = emptyFloorNum;
 		return emptyRoom;
 	}
 
 
 	private void checkFlipX(bool newFlipX){
-		var num = newFlipX ? -1 : 1;
-		gameObject.transform.localScale = new Vector3(-num, 1, 1);
+		var flipSign = newFlipX ? -1 : 1;
+		gameObject.transform.localScale = new Vector3(-flipSign, 1, 1);
 	}
 
 	private void checkYDirection(int directionY){
@@ -230,11 +230,11 @@ public class EnemyFive : BaseEnemy{
 	private void onMovingEnded(Pathfinder pthfndr){
 		Debug.Log("moving_ended");
 		// The room part of the name ("left", "center") selects the stored x column, e.g. "left_x".
-		string roomFloorNum = transform.parent.parent.name.Substring("room_".Length);
+		string roomPart = transform.parent.parent.name.Substring("room_".Length);
 		DbManager.instance.addEqualCriteria("name", enemyType);
 		var items = DbManager.instance.fetch("enemies");
 		var data = (DbObject)items[0];
-		transform.localPosition = new Vector3(float.Parse(data.getDataValue(roomFloorNum + "_x")), 0, 0);
+		transform.localPosition = new Vector3(float.Parse(data.getDataValue(roomPart + "_x")), 0, 0);
 		dbObj.setDataValue("x", transform.localPosition.x);
 		dbObj.setDataValue("y", transform.localPosition.y);
 		DbManager.instance.save(dbObj);
