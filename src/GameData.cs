@@ -253,27 +253,27 @@ public class GameData : MonoBehaviour {
 		float needleX = float.Parse(objData.getDataValue ("x"));
 		float needleY = float.Parse(objData.getDataValue ("y"));
 		
-		GameObject needleFloor = Instantiate(objectsPrefabsLibrary[nameOfPrefab] as Object, new Vector3 (0, 0, 0), Quaternion.identity) as GameObject;
-		needleFloor.name = objData.getDataValue ("name");
+		GameObject roomObject = Instantiate(objectsPrefabsLibrary[nameOfPrefab] as Object, new Vector3 (0, 0, 0), Quaternion.identity) as GameObject;
+		roomObject.name = objData.getDataValue ("name");
 
 		// The object is parented under the room's child named after its type group, such as
 		// "decor".
-		needleFloor.transform.parent = objectsRoomContainer.FindChild (intereactiveGroup);
-		needleFloor.transform.localPosition = new Vector3 (needleX, needleY, 0);
+		roomObject.transform.parent = objectsRoomContainer.FindChild (intereactiveGroup);
+		roomObject.transform.localPosition = new Vector3 (needleX, needleY, 0);
 		
 		if (nameOfPrefab == "RoomObjectWithDrop" || nameOfPrefab == "AnyInteractiveObject") {
-			needleFloor.GetComponent<RoomObject> ().changeGraphix (needleFloor.name);
+			roomObject.GetComponent<RoomObject> ().changeGraphix (roomObject.name);
 		}
 
 		if (nameOfPrefab == "StaticDecor") {
-			needleFloor.GetComponent<RoomObject> ().changeGraphix (needleFloor.name);
+			roomObject.GetComponent<RoomObject> ().changeGraphix (roomObject.name);
 		}else {
-			needleFloor.GetComponent<RoomObject> ().interactiveComponentClass = nameOfInterractiveComponent;
+			roomObject.GetComponent<RoomObject> ().interactiveComponentClass = nameOfInterractiveComponent;
 			// The component is added by its class name taken from data, so the name must match an
 			// existing BaseInteractiveComponent subclass.
-			needleFloor.AddComponent (nameOfInterractiveComponent);
+			roomObject.AddComponent (nameOfInterractiveComponent);
 			
-			BaseInteractiveComponent interactiveComponent = needleFloor.GetComponent<BaseInteractiveComponent> ();
+			BaseInteractiveComponent interactiveComponent = roomObject.GetComponent<BaseInteractiveComponent> ();
 
 			bool isNeedleRoomKnown = false;
 
@@ -289,7 +289,7 @@ public class GameData : MonoBehaviour {
 			
 			interactiveComponent.floorNum = needleIndex;
 			
-			DropGeneragor needleDropeGenerator = needleFloor.GetComponent<DropGeneragor> ();
+			DropGeneragor needleDropeGenerator = roomObject.GetComponent<DropGeneragor> ();
 			
 			if (needleDropeGenerator != null) {
 				needleDropeGenerator.setConfig (needleIndex);
