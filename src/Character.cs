@@ -556,15 +556,15 @@ public class Character : MonoBehaviour
 		case ActionState.hit:
 			// For a weapon type "fire", the animation becomes "fire_hit" and the sound becomes
 			// "hero_fire_hit". For a type containing "cold", the sound stays "hero_cold_hit".
-			string typeForMedical = "cold_" + newAnimationName;
+			string clipNameForSound = "cold_" + newAnimationName;
 			newAnimationName = weaponsControl.currentWeaponType + "_" + newAnimationName;
 			loop = false;
 			if (!newAnimationName.Contains("cold"))
 			{
-			   typeForMedical = newAnimationName;
+			   clipNameForSound = newAnimationName;
 			}
 			
-			eventSounds.ReceiveEvent("hero_" + typeForMedical);
+			eventSounds.ReceiveEvent("hero_" + clipNameForSound);
 			break;
 		case ActionState.hurt:
 			// The handler is removed before it is added, so repeated hurts never stack
