@@ -86,19 +86,19 @@ namespace Spine
 			float percent = 1 - (time - frameTime) / (frames[frame + PREV_FRAME_TIME] - frameTime);
 			// Clamped to [0, 1]. Curve index is the earlier key's number, so frame 4 uses curve 1.
 			percent = GetCurvePercent((frame >> 1) - 1, percent < 0 ? 0 : (percent > 1 ? 1 : percent));
-			float amount2 = frames[frame + FRAME_VALUE] - prevRotation;
-			while (amount2 > 180)
-				amount2 -= 360;
-			while (amount2 < -180)
-				amount2 += 360;
+			float rotationAmount = frames[frame + FRAME_VALUE] - prevRotation;
+			while (rotationAmount > 180)
+				rotationAmount -= 360;
+			while (rotationAmount < -180)
+				rotationAmount += 360;
 			// The key-to-key delta is wrapped first, then the total change from the bone's current
 			// rotation, before mixing by alpha.
-			amount2 = bone.data.rotation + (prevRotation + amount2 * percent) - bone.rotation;
-			while (amount2 > 180)
-				amount2 -= 360;
-			while (amount2 < -180)
-				amount2 += 360;
-			bone.rotation += amount2 * alpha;
+			rotationAmount = bone.data.rotation + (prevRotation + rotationAmount * percent) - bone.rotation;
+			while (rotationAmount > 180)
+				rotationAmount -= 360;
+			while (rotationAmount < -180)
+				rotationAmount += 360;
+			bone.rotation += rotationAmount * alpha;
 		}
 	}
 }
