@@ -216,9 +216,8 @@ public class WeaponsControl : MonoBehaviour
             }
             return;
         }
-        string slotName = weaponName_in;
         // Attachment names follow "char_images/weapons/<item name>".
-        this.skeletonAnimation.skeleton.Data.FindSlot("weapon").AttachmentName = "char_images/weapons/" + slotName;
-        this.shadow.skeletonAnimation.skeleton.Data.FindSlot("weapon").AttachmentName = "char_images/weapons/" + slotName;
+        this.skeletonAnimation.skeleton.Data.FindSlot("weapon").AttachmentName = "char_images/weapons/" + weaponName_in;
+        this.shadow.skeletonAnimation.skeleton.Data.FindSlot("weapon").AttachmentName = "char_images/weapons/" + weaponName_in;
     }
 }
