@@ -28,115 +28,115 @@ public class UI_PC_Craft : MonoBehaviour
 	}
 	private void craftItems()
 	{
-		string text = string.Empty;
+		string craftedIdentity = string.Empty;
 		// Recipes are tried in table order; the first that matches exactly and passes the upgrade
 		// check wins.
-		ArrayList arrayList = DbManager.instance.fetch("craft");
-		int count = arrayList.Count;
-		DbObject dbObject = null;
+		ArrayList recipes = DbManager.instance.fetch("craft");
+		int count = recipes.Count;
+		DbObject craftedRecipe = null;
 		for (int i = 0; i < count; i++)
 		{
-			DbObject dbObject2 = (DbObject)arrayList[i];
+			DbObject recipe = (DbObject)recipes[i];
 			// Rebuilt per recipe because matched ingredients are removed from this copy while
 			// checking.
-			ArrayList arrayList2 = new ArrayList();
+			ArrayList slotIdentities = new ArrayList();
 			for (int j = 0; j < this._prePreparedItems.Count; j++)
 			{
-				string text2 = this._prePreparedItems[j].ToString();
+				string slotIdentity = this._prePreparedItems[j].ToString();
 				// Any identity containing "f1" or "v1" is treated as the wildcard group, so a
 				// recipe listing "any_fruit" matches any such fruit.
-				if (text2.Contains("f1"))
+				if (slotIdentity.Contains("f1"))
 				{
-					text2 = "any_fruit";
+					slotIdentity = "any_fruit";
 				}
-				if (text2.Contains("v1"))
+				if (slotIdentity.Contains("v1"))
 				{
-					text2 = "any_veg";
+					slotIdentity = "any_veg";
 				}
-				arrayList2.Add(text2);
+				slotIdentities.Add(slotIdentity);
 			}
-			bool flag = false;
+			bool isMatch = false;
 			// A recipe has at most four ingredients, identity_1 to identity_4; an empty value ends
 			// the list.
 			for (int k = 1; k < 5; k++)
 			{
-				string dataValue = dbObject2.getDataValue("identity_" + k);
-				if (dataValue == string.Empty)
+				string ingredient = recipe.getDataValue("identity_" + k);
+				if (ingredient == string.Empty)
 				{
 					break;
 				}
 				// ArrayList.Remove drops only the first equal entry, so a recipe needing two of
 				// one item needs two in the slots.
-				if (arrayList2.Contains(dataValue))
+				if (slotIdentities.Contains(ingredient))
 				{
-					arrayList2.Remove(dataValue);
-					flag = true;
+					slotIdentities.Remove(ingredient);
+					isMatch = true;
 				}
 				else
 				{
-					flag = false;
+					isMatch = false;
 					break;
 				}
 			}
 			// Every recipe ingredient must be found and no slot item may be left over. A recipe
-			// with no ingredients leaves flag false and never matches.
-			flag = (flag && arrayList2.Count == 0);
-			if (flag)
+			// with no ingredients leaves isMatch false and never matches.
+			isMatch = (isMatch && slotIdentities.Count == 0);
+			if (isMatch)
 			{
 				// Leaves the whole method on the first matching recipe that needs Home, so later
 				// recipes are not tried and no maniac check runs.
-				if (dbObject2.getDataValue("need_home") == "True" && Character.getInstance().model.floor_name != "Home")
+				if (recipe.getDataValue("need_home") == "True" && Character.getInstance().model.floor_name != "Home")
 				{
 					this.needHomePopup();
 					base.GetComponent<EventSounds>().ReceiveEvent("craft_fail");
 					return;
 				}
-				DbObject dbObject3 = DbManager.instance.fetch("home_progress")[0] as DbObject;
+				DbObject homeProgress = DbManager.instance.fetch("home_progress")[0] as DbObject;
 				// A matching recipe rejected here does not stop the search; the loop goes on to
 				// later recipes.
-				if (VipUpgradesManager.getI.isCanCraftThisRecipe(dbObject2.getDataValue("result_identity"), dbObject3))
+				if (VipUpgradesManager.getI.isCanCraftThisRecipe(recipe.getDataValue("result_identity"), homeProgress))
 				{
-					text = dbObject2.getDataValue("result_identity");
-					dbObject = dbObject2;
+					craftedIdentity = recipe.getDataValue("result_identity");
+					craftedRecipe = recipe;
 					break;
 				}
 			}
 		}
-		if (text != string.Empty)
+		if (craftedIdentity != string.Empty)
 		{
 			// Upgrades are applied through the upgrades manager and never enter the inventory, so
 			// they get no result animation.
-			if (dbObject.getDataValue("category") == "upgrades")
+			if (craftedRecipe.getDataValue("category") == "upgrades")
 			{
 				base.GetComponent<EventSounds>().ReceiveEvent("craft_succesful");
-				VipUpgradesManager.getI.crafted(text);
+				VipUpgradesManager.getI.crafted(craftedIdentity);
 				NotificationCenter.getI.postNotification("refreshHome", this);
 			}
 			else
 			{
 				base.GetComponent<EventSounds>().ReceiveEvent("craft_succesful");
-				Character.getInstance().model.addInventoryItem(text, 1);
-				if (dbObject.getDataValue("category") == "weapons")
+				Character.getInstance().model.addInventoryItem(craftedIdentity, 1);
+				if (craftedRecipe.getDataValue("category") == "weapons")
 				{
 					SelvolioAchievementsManager.getI.achievementUnlocked("achievement_5");
 				}
-				if (dbObject.getDataValue("category") == "food" && (DbManager.instance.fetch("home_progress")[0] as DbObject).getDataValue("kitchen") == "4")
+				if (craftedRecipe.getDataValue("category") == "food" && (DbManager.instance.fetch("home_progress")[0] as DbObject).getDataValue("kitchen") == "4")
 				{
 					SelvolioAchievementsManager.getI.achievementUnlocked("achievement_23");
 				}
-				if (text == "normal_med")
+				if (craftedIdentity == "normal_med")
 				{
 					// Counts crafted normal_med in a saved counter; the achievement fires from the
 					// third craft on, and again on every later one.
-					DbObject dataFromTable = DbManager.instance.getDataFromTable("achievement_vars", "name", "laborant_count");
-					int num = Convert.ToInt32(dataFromTable.getDataValue("value"));
-					num++;
-					if (num >= 3)
+					DbObject laborantCounter = DbManager.instance.getDataFromTable("achievement_vars", "name", "laborant_count");
+					int craftedCount = Convert.ToInt32(laborantCounter.getDataValue("value"));
+					craftedCount++;
+					if (craftedCount >= 3)
 					{
 						SelvolioAchievementsManager.getI.achievementUnlocked("achievement_24");
 					}
-					dataFromTable.setDataValue("value", num.ToString());
-					DbManager.instance.save(dataFromTable);
+					laborantCounter.setDataValue("value", craftedCount.ToString());
+					DbManager.instance.save(laborantCounter);
 				}
 			}
 			// Ingredients are consumed only after the result is granted, one unit per slot entry.
@@ -149,9 +149,9 @@ public class UI_PC_Craft : MonoBehaviour
 			GameObject.Find("Inventory").GetComponent<UI_PC_Inventory>().clearItemsList();
 			NotificationCenter.getI.postNotification("inventoryClear", this);
 			NotificationCenter.getI.postNotification("inventoryLayoutItems", this);
-			if (dbObject.getDataValue("category") != "upgrades")
+			if (craftedRecipe.getDataValue("category") != "upgrades")
 			{
-				this.animateCraftResult(text);
+				this.animateCraftResult(craftedIdentity);
 			}
 		}
 		else
@@ -160,7 +160,7 @@ public class UI_PC_Craft : MonoBehaviour
 		}
 		// Also runs after a failed craft with an empty name, which contains no "maniac_photo" and
 		// so does nothing.
-		this.checkForManiacItems(text);
+		this.checkForManiacItems(craftedIdentity);
 	}
 	private void checkForManiacItems(string itemName)
 	{
@@ -197,10 +197,10 @@ public class UI_PC_Craft : MonoBehaviour
 	{
 		for (int i = 0; i < 4; i++)
 		{
-			CraftSlot component = base.transform.FindChild("ingredient_" + (i + 1)).GetComponent<CraftSlot>();
-			if (component.isUnavailable)
+			CraftSlot slot = base.transform.FindChild("ingredient_" + (i + 1)).GetComponent<CraftSlot>();
+			if (slot.isUnavailable)
 			{
-				component.clear();
+				slot.clear();
 			}
 		}
 	}
@@ -210,14 +210,14 @@ public class UI_PC_Craft : MonoBehaviour
 		base.transform.FindChild("result").FindChild("result_icon").gameObject.GetComponent<tk2dSprite>().SetSprite(craftedIdentity_in);
 		this.craftButton.gameObject.SetActive(false);
 		base.Invoke("resetCraftResultAfterCraft", 1f);
-		Transform transform = base.transform.parent.FindChild("InventoryList").FindChild("ScrollableArea").FindChild("Content").FindChild("ITEMS").transform;
-		foreach (object obj in transform)
+		Transform items = base.transform.parent.FindChild("InventoryList").FindChild("ScrollableArea").FindChild("Content").FindChild("ITEMS").transform;
+		foreach (object obj in items)
 		{
-			Transform transform2 = (Transform)obj;
-			UI_PC_InventoryItem component = transform2.GetComponent<UI_PC_InventoryItem>();
-			if (component != null && component.model.getDataValue("identity") != null && component.model.getDataValue("identity") == craftedIdentity_in)
+			Transform item = (Transform)obj;
+			UI_PC_InventoryItem itemView = item.GetComponent<UI_PC_InventoryItem>();
+			if (itemView != null && itemView.model.getDataValue("identity") != null && itemView.model.getDataValue("identity") == craftedIdentity_in)
 			{
-				component.animateAsCraftResult();
+				itemView.animateAsCraftResult();
 				break;
 			}
 		}
@@ -264,26 +264,26 @@ public class UI_PC_Craft : MonoBehaviour
 		CraftSlot craftSlot = null;
 		for (int i = 0; i < 4; i++)
 		{
-			CraftSlot component = base.transform.FindChild("ingredient_" + (i + 1)).GetComponent<CraftSlot>();
-			if (component.selectedIdentity == string.Empty && !component.isUnavailable)
+			CraftSlot slot = base.transform.FindChild("ingredient_" + (i + 1)).GetComponent<CraftSlot>();
+			if (slot.selectedIdentity == string.Empty && !slot.isUnavailable)
 			{
-				craftSlot = component;
+				craftSlot = slot;
 				break;
 			}
 		}
-		string text = itemIdentity_in;
+		string recipeIdentity = itemIdentity_in;
 		if (itemIdentity_in == "any_veg" || itemIdentity_in == "any_fruit")
 		{
-			string text2 = this.checkInventoryForGroup(itemIdentity_in);
-			if (text2 != string.Empty)
+			string groupItem = this.checkInventoryForGroup(itemIdentity_in);
+			if (groupItem != string.Empty)
 			{
-				itemIdentity_in = text2;
+				itemIdentity_in = groupItem;
 			}
 		}
-		int num = Character.getInstance().model.checkInventoryContainsItem(itemIdentity_in);
+		int inventoryIndex = Character.getInstance().model.checkInventoryContainsItem(itemIdentity_in);
 		// An item is only placed if the slots do not already use every unit held; otherwise the
 		// slot shows it as unavailable. If no slot was free, craftSlot is null here.
-		if (num != -1 && this.checkNumOfPreparedItemsWithName(itemIdentity_in) < Convert.ToInt32(((DbObject)Character.getInstance().model.getInventory()[num]).getDataValue("count")))
+		if (inventoryIndex != -1 && this.checkNumOfPreparedItemsWithName(itemIdentity_in) < Convert.ToInt32(((DbObject)Character.getInstance().model.getInventory()[inventoryIndex]).getDataValue("count")))
 		{
 			this._prePreparedItems.Add(itemIdentity_in);
 			craftSlot.setSelectedIdentity(itemIdentity_in);
@@ -293,23 +293,23 @@ public class UI_PC_Craft : MonoBehaviour
 			craftSlot.setAsNotAvailableIdentity(itemIdentity_in);
 			// Marks the slot a second time with the group name too, so the missing wildcard
 			// ingredient is shown.
-			if (text != itemIdentity_in)
+			if (recipeIdentity != itemIdentity_in)
 			{
-				craftSlot.setAsNotAvailableIdentity(text);
+				craftSlot.setAsNotAvailableIdentity(recipeIdentity);
 			}
 		}
 	}
 	private int checkNumOfPreparedItemsWithName(string name_in)
 	{
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < this._prePreparedItems.Count; i++)
 		{
 			if (this._prePreparedItems[i].ToString() == name_in)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 	/// <summary>
 	/// Returns the first fruit or vegetable in list order that the player holds and that is not
@@ -318,11 +318,11 @@ public class UI_PC_Craft : MonoBehaviour
 	private string checkInventoryForGroup(string groupName)
 	{
 		string result = string.Empty;
-		string[] array = new string[0];
+		string[] groupItems = new string[0];
 		switch (groupName)
 		{
 		case "any_veg":
-			array = new string[]
+			groupItems = new string[]
 			{
 				"v1_bolgar_pepper",
 				"v1_brussels_cabbage",
@@ -333,7 +333,7 @@ public class UI_PC_Craft : MonoBehaviour
 			};
 			break;
 		case "any_fruit":
-			array = new string[]
+			groupItems = new string[]
 			{
 				"f1_apple",
 				"f1_banana",
@@ -348,13 +348,13 @@ public class UI_PC_Craft : MonoBehaviour
 			break;
 		}
 		ArrayList inventory = Character.getInstance().model.getInventory();
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < groupItems.Length; i++)
 		{
-			string text2 = array[i];
-			int num = Character.getInstance().model.checkInventoryContainsItem(text2);
-			if (num != -1 && !this._prePreparedItems.Contains(text2) && this.checkNumOfPreparedItemsWithName(text2) < Convert.ToInt32(((DbObject)inventory[num]).getDataValue("count")))
+			string itemName = groupItems[i];
+			int inventoryIndex = Character.getInstance().model.checkInventoryContainsItem(itemName);
+			if (inventoryIndex != -1 && !this._prePreparedItems.Contains(itemName) && this.checkNumOfPreparedItemsWithName(itemName) < Convert.ToInt32(((DbObject)inventory[inventoryIndex]).getDataValue("count")))
 			{
-				result = array[i];
+				result = groupItems[i];
 				Debug.Log(result);
 				break;
 			}
@@ -378,10 +378,10 @@ public class UI_PC_Craft : MonoBehaviour
 	{
 		for (int i = 1; i <= 4; i++)
 		{
-			GameObject gameObject = base.transform.FindChild("ingredient_" + i).gameObject;
-			if (!gameObject.transform.FindChild("ingredient_icon").gameObject.activeInHierarchy)
+			GameObject slot = base.transform.FindChild("ingredient_" + i).gameObject;
+			if (!slot.transform.FindChild("ingredient_icon").gameObject.activeInHierarchy)
 			{
-				gameObject.transform.FindChild("plus").gameObject.SetActive(true);
+				slot.transform.FindChild("plus").gameObject.SetActive(true);
 			}
 		}
 	}
@@ -389,8 +389,8 @@ public class UI_PC_Craft : MonoBehaviour
 	{
 		for (int i = 1; i <= 4; i++)
 		{
-			GameObject gameObject = base.transform.FindChild("ingredient_" + i).gameObject;
-			gameObject.transform.FindChild("plus").gameObject.SetActive(false);
+			GameObject slot = base.transform.FindChild("ingredient_" + i).gameObject;
+			slot.transform.FindChild("plus").gameObject.SetActive(false);
 		}
 	}
 	private void needHomePopup()
