@@ -44,14 +44,14 @@ public class UI_PC_DictaphoneController : MonoBehaviour
 	{
 		// The criteria apply to the next fetch only, so this must stay right before it.
 		DbManager.instance.addEqualCriteria("isKnown", "True");
-		ArrayList arrayList = DbManager.instance.fetch("dictaphone");
+		ArrayList knownRows = DbManager.instance.fetch("dictaphone");
 		this.knownRecords = new ArrayList();
 		this.knownRecordsData = new ArrayList();
-		for (int i = 0; i < arrayList.Count; i++)
+		for (int i = 0; i < knownRows.Count; i++)
 		{
-			DbObject dbObject = (DbObject)arrayList[i];
-			this.knownRecords.Add(dbObject.getDataValue("name"));
-			this.knownRecordsData.Add(dbObject);
+			DbObject record = (DbObject)knownRows[i];
+			this.knownRecords.Add(record.getDataValue("name"));
+			this.knownRecordsData.Add(record);
 		}
 		if (this.knownRecords.Count == 0)
 		{
