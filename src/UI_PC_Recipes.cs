@@ -48,7 +48,7 @@ public class UI_PC_Recipes : MonoBehaviour
 		ArrayList vipUpgrades = new ArrayList ();
 		numOfCurrentRecipes = 0;
 		int tableID = 0;
-		DbObject homeProgressModel = (DbManager.instance.fetch ("home_progress") as ArrayList) [0] as DbObject;
+		DbObject homeProgressModel = DbManager.instance.fetch ("home_progress") [0] as DbObject;
 		ArrayList characterInventory = Character.getInstance ().model.getInventory ();
 		for (int i = 0; i < recipeCollection.Count; i++) {
 			DbObject data = recipeCollection [i] as DbObject;
