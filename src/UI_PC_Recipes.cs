@@ -154,11 +154,11 @@ public class UI_PC_Recipes : MonoBehaviour
 	private string checkInventoryForGroup (string groupName, ArrayList tempPreparedItems, ArrayList characterInventory)
 	{
 		string result = string.Empty;
-		string[] apples = new string[0];
+		string[] groupItems = new string[0];
 
 		switch (groupName) {
 			case "any_veg":
-				apples = new string[] {
+				groupItems = new string[] {
 					"v1_bolgar_pepper",
 					"v1_brussels_cabbage",
 					"v1_corn",
@@ -168,7 +168,7 @@ public class UI_PC_Recipes : MonoBehaviour
 				};
 				break;
 			case "any_fruit":
-				apples = new string[] {
+				groupItems = new string[] {
 					"f1_apple",
 					"f1_banana",
 					"f1_cherry",
@@ -182,14 +182,14 @@ public class UI_PC_Recipes : MonoBehaviour
 				break;
 		}
 
-		for (int i = 0; i < apples.Length; i++) {
-			string itemName = apples [i];
+		for (int i = 0; i < groupItems.Length; i++) {
+			string itemName = groupItems [i];
 			int index = Character.getInstance ().model.checkInventoryContainsItem (itemName);
 			if (index != -1) {
 				// The Contains check makes each group slot take a different item.
 				if (!tempPreparedItems.Contains (itemName) && 
 					checkNumOfPreparedItemsWithName (tempPreparedItems, itemName) < Convert.ToInt32 ((characterInventory [index] as DbObject).getDataValue ("count"))) {
-					result = apples [i];
+					result = groupItems [i];
 					break;
 				}
 			}
