@@ -30,8 +30,8 @@ public class GameplayUI : MonoBehaviour {
 		Debug.Log("Configurate mobile UI");
 		Destroy(GameObject.Find("GameUI_PC"));		
 		
-		GameUI removeses = GameObject.Find ("GameUI").GetComponent<GameUI>();
-		removeses.gameObject.SetActive(true);
+		GameUI mobileUI = GameObject.Find ("GameUI").GetComponent<GameUI>();
+		mobileUI.gameObject.SetActive(true);
 	}
 	
 	void configuratePC (){

@@ -62,19 +62,19 @@ public class InteractiveDoorLocker : BaseInteractiveComponent
     
     private void setRoomLocked()
     {
-        string params1 = string.Empty;
+        string lockedPhrase = string.Empty;
         // door_locker_2 needs a key and door_locker_1 a card key; any other name gives an empty
         // phrase.
         if (needItemName.Contains("door_locker_2"))
         {
-            params1 = "KEY_PHRASE";
+            lockedPhrase = "KEY_PHRASE";
         }
         if (needItemName.Contains("door_locker_1"))
         {
-            params1 = "CARDKEY_PHRASE";
+            lockedPhrase = "CARDKEY_PHRASE";
         }
         
-        transform.parent.parent.parent.FindChild(roomForLock).GetComponent<AreaClick>().changeLocked(true, params1);
+        transform.parent.parent.parent.FindChild(roomForLock).GetComponent<AreaClick>().changeLocked(true, lockedPhrase);
     }
     
     void known(AreaClick areaClick)

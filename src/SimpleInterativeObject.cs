@@ -12,15 +12,15 @@ public class SimpleInterativeObject : BaseInteractiveComponent
         {
             case "used":
                 isActive = false;
-                string tempStr = GetComponent<tk2dSprite>().CurrentSprite.name;
+                string spriteName = GetComponent<tk2dSprite>().CurrentSprite.name;
                 // An id of 0 is taken to mean no "_used" variant, so the current sprite is kept.
-                if (GetComponent<tk2dSprite>().GetSpriteIdByName(tempStr + "_used") == 0)
+                if (GetComponent<tk2dSprite>().GetSpriteIdByName(spriteName + "_used") == 0)
                 {
-                    GetComponent<tk2dSprite>().SetSprite(tempStr);
+                    GetComponent<tk2dSprite>().SetSprite(spriteName);
                 }
                 else
                 {
-                    GetComponent<tk2dSprite>().SetSprite(tempStr + "_used");
+                    GetComponent<tk2dSprite>().SetSprite(spriteName + "_used");
                 }
                 break;
             case "not_used":
@@ -56,14 +56,14 @@ public class SimpleInterativeObject : BaseInteractiveComponent
         {
             case "used":
                 isActive = false;
-                string tempStr = GetComponent<tk2dSprite>().CurrentSprite.name;
-                if (GetComponent<tk2dSprite>().GetSpriteIdByName(tempStr + "_used") == 0)
+                string spriteName = GetComponent<tk2dSprite>().CurrentSprite.name;
+                if (GetComponent<tk2dSprite>().GetSpriteIdByName(spriteName + "_used") == 0)
                 {
-                    GetComponent<tk2dSprite>().SetSprite(tempStr);
+                    GetComponent<tk2dSprite>().SetSprite(spriteName);
                 }
                 else
                 {
-                    GetComponent<tk2dSprite>().SetSprite(tempStr + "_used");
+                    GetComponent<tk2dSprite>().SetSprite(spriteName + "_used");
                 }
 				nonActive();
                 break;

@@ -130,11 +130,11 @@ public class UI_PC_ElevatorDialog : MonoBehaviour
 	private string pickRandomItemFromInventoryWithType(string type_in)
 	{
 		string item = string.Empty;
-		System.Collections.ArrayList bd = Character.getInstance().model.getInventory();
+		System.Collections.ArrayList inventory = Character.getInstance().model.getInventory();
 		
-		for(int i=0;i<bd.Count;i++)
+		for(int i=0;i<inventory.Count;i++)
 		{
-			item = ((DbObject)bd[i]).getDataValue("identity");
+			item = ((DbObject)inventory[i]).getDataValue("identity");
 			
 			if(GameItemsDataManager.getI.getDataForItemWithName(item).getDataValue("type") == type_in)
 			{
