@@ -103,10 +103,10 @@ public class EventsManager : MonoBehaviour {
         Debug.Log(currentEventName);
         switch(currentEventName) {
 		case "BAD_EVENT_1":
-			string inventoryItem = pickRandomItemFromInventoryWithType("food");
+			string inventoryItem = pickFirstItemFromInventoryWithType("food");
 			// With no item of the wanted type, falls back to the first inventory item.
 			if (inventoryItem == string.Empty) {
-				inventoryItem = pickRandomInventoryItem();
+				inventoryItem = pickFirstInventoryItem();
 			}
 			// With an empty inventory the whole roll starts over and may become a good event. The
 			// return skips the clamping below because the nested call already did it.
@@ -132,9 +132,9 @@ public class EventsManager : MonoBehaviour {
             Character.getInstance().model.health -= healthFactor * 0.4f;
 			break;
 		case "BAD_EVENT_5":
-			inventoryItem = pickRandomItemFromInventoryWithType("material");
+			inventoryItem = pickFirstItemFromInventoryWithType("material");
 			if (inventoryItem == string.Empty) {
-				inventoryItem = pickRandomInventoryItem();
+				inventoryItem = pickFirstInventoryItem();
 			}
 			if (inventoryItem == string.Empty) {
 				requestEvent();
@@ -155,9 +155,9 @@ public class EventsManager : MonoBehaviour {
 			Character.getInstance().model.health -= healthFactor * 0.7f;
 			break;
 		case "BAD_EVENT_8":
-			inventoryItem = pickRandomItemFromInventoryWithType("weapon");
+			inventoryItem = pickFirstItemFromInventoryWithType("weapon");
 			if (inventoryItem == string.Empty) {
-				inventoryItem = pickRandomInventoryItem();
+				inventoryItem = pickFirstInventoryItem();
 			}
 			if (inventoryItem == string.Empty) {
 				requestEvent();
@@ -238,7 +238,7 @@ public class EventsManager : MonoBehaviour {
 	/// <summary>
 	/// Returns the first inventory item whose type matches, or an empty string when none does.
 	/// </summary>
-	private string pickRandomItemFromInventoryWithType(string type_in){
+	private string pickFirstItemFromInventoryWithType(string type_in){
 		string itemName = string.Empty;
 		ArrayList inventory = Character.getInstance().model.getInventory();
 		for (int i = 0; i < inventory.Count; i++) {
@@ -254,7 +254,7 @@ public class EventsManager : MonoBehaviour {
 	/// <summary>
 	/// Returns the first inventory item, or an empty string when the inventory is empty.
 	/// </summary>
-	private string pickRandomInventoryItem(){
+	private string pickFirstInventoryItem(){
 		string itemName = string.Empty;
 		ArrayList inventory = Character.getInstance().model.getInventory();
 		if (inventory.Count > 0) {

@@ -60,11 +60,11 @@ public class UI_PC_ElevatorDialog : MonoBehaviour
 		// found.
 		if(rnd.Next(0,101)<30)
 		{
-			lostItem = pickRandomItemFromInventoryWithType("material");
+			lostItem = pickFirstItemFromInventoryWithType("material");
 
 			if(lostItem == string.Empty)
 			{
-				lostItem = pickRandomItemFromInventoryWithType("weapon");
+				lostItem = pickFirstItemFromInventoryWithType("weapon");
 
 				// Posted whenever a weapon was looked for, even if none was found, because the
 				// pick may have cleared a fighting slot.
@@ -127,7 +127,7 @@ public class UI_PC_ElevatorDialog : MonoBehaviour
 		close();
 	}
 	//------------------------------------------------------------------------------------------------------------------------------------------
-	private string pickRandomItemFromInventoryWithType(string type_in)
+	private string pickFirstItemFromInventoryWithType(string type_in)
 	{
 		string item = string.Empty;
 		System.Collections.ArrayList inventory = Character.getInstance().model.getInventory();
