@@ -41,8 +41,8 @@ public class SpecialQuest_Phone : MonoBehaviour
 		
 		// The count is kept in the achievement_vars table under sms_count and saved after each
 		// message.
-		DbObject dbObject = DbManager.instance.getDataFromTable("achievement_vars","name","sms_count");
-		int tmpCount = System.Convert.ToInt32(dbObject.getDataValue("value"));
+		DbObject smsCounter = DbManager.instance.getDataFromTable("achievement_vars","name","sms_count");
+		int tmpCount = System.Convert.ToInt32(smsCounter.getDataValue("value"));
 		tmpCount++;
 		
 		// The unlock is requested on the third message and again on each later one.
@@ -51,8 +51,8 @@ public class SpecialQuest_Phone : MonoBehaviour
 			SelvolioAchievementsManager.getI.achievementUnlocked("achievement_32");
 		}
 		
-		dbObject.setDataValue("value",tmpCount.ToString());
-		DbManager.instance.save(dbObject);
+		smsCounter.setDataValue("value",tmpCount.ToString());
+		DbManager.instance.save(smsCounter);
 	}
 	
 	void close(){

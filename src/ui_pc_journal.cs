@@ -49,13 +49,13 @@ public class UI_PC_Journal : MonoBehaviour {
         ArrayList addedJournalItems = Character.getInstance().model.getJournalItems();
         numOfJournalItems = addedJournalItems.Count;
         for(int i = 0; i < numOfJournalItems; i++) {
-            DbObject dbObject = addedJournalItems[i] as DbObject;
+            DbObject journalEntry = addedJournalItems[i] as DbObject;
             GameObject journalItem = Instantiate(journalItemPrefab)as GameObject;
             journalItem.transform.parent = itemsContainer;
             // Rows are 49 units apart, going downward.
             journalItem.transform.localPosition = new Vector3(0, -i*49, 0);		
             UI_PC_JournalItem journal_itemScript = journalItem.GetComponent<UI_PC_JournalItem>();
-            journal_itemScript.configurate(dbObject, findItemWithName(dbObject.getDataValue("identity")));
+            journal_itemScript.configurate(journalEntry, findItemWithName(journalEntry.getDataValue("identity")));
             journal_itemScript.onDown_evnt += onJournalItemClick;
         }
 				
