@@ -36,7 +36,6 @@ namespace Game.Tests
 		[Fact]
 		public void onFloorMinus6WithoutTheDoctorsClothesTheHeroSaysWhy()
 		{
-			TestSetup.firstStart();
 			Character hero = WorldScene.hero();
 			GameObject floor = WorldScene.child(GameObject.Find("Level"), "floor_-6");
 			floor.AddComponent<AreaObjects>();

@@ -11,14 +11,15 @@ namespace Game.Tests
 	static class WorldScene
 	{
 		/// <summary>
-		/// A fresh scene with the hero on a floor's hall; freshSave false keeps the save, as when
-		/// the level is built again.
+		/// A fresh scene with the hero on a floor's hall, on the game's first start; freshSave false
+		/// keeps the save and the PlayerPrefs, as when the level is built again.
 		/// </summary>
 		internal static Character hero(string floorName = "Home", bool freshSave = true)
 		{
-			TestSetup.newScene();
 			if (freshSave)
-				DbManager.instance.deleteAllUserData();
+				TestSetup.firstStart();
+			else
+				TestSetup.newScene();
 			new GameObject("THE_GAME").AddComponent<GameplayUI>();
 			GameObject level = new GameObject("Level");
 			child(child(level, "Home"), "waypoint");
